@@ -97,7 +97,7 @@ public class Crepe : Food
             Utils.SetPosition(this.transform, new Vector2(0f, -0.18f));
         }
 
-        this.data = m.data.store_data[m.data.main_area].plates[id].cook_crepe;
+        this.data = m.data.store_data[(int)m.data.main_area].plates[id].cook_crepe;
 
         // Clear resets visuals and position first, so Restore only has to add what the saved state
         // needs.

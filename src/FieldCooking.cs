@@ -1551,8 +1551,8 @@ public class FieldCooking : Field
 	// ------------
 	private void ReCreateRoute( WorkerInfo worker )
 	{
-		// Only a worker left with no purpose is sent on again; states between CHICK_COLLECTING and
-		// GARDEN_LIQUIDING are treated as harvest work and leave the kitchen.
+		// Only a worker left with no purpose is sent on again; states between GO_FARM_STRAWBERRY and
+		// FARM_MUSHROOM are treated as harvest work and leave the kitchen.
 		if ( worker.dog.GetPurpose() == Target.Purpose.None )
 		{
 			// クレープ作り
@@ -1564,7 +1564,7 @@ public class FieldCooking : Field
 
 				data.SetState( worker.dog.id, ParttimeManager.eState.GO_COOKING );
 			}
-			else if ( data.worker[ worker.dog.id ].state >= ParttimeManager.eState.CHICK_COLLECTING && data.worker[ worker.dog.id ].state <= ParttimeManager.eState.GARDEN_LIQUIDING )
+			else if ( data.worker[ worker.dog.id ].state >= ParttimeManager.eState.GO_FARM_STRAWBERRY && data.worker[ worker.dog.id ].state <= ParttimeManager.eState.FARM_MUSHROOM )
 			{
 				RemoveKitchen( worker.dog );
 			}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GS3;
 using System.Collections.Generic;
 using System;
 public class Manager : MonoBehaviour
@@ -538,7 +537,7 @@ public class Manager : MonoBehaviour
 			Data.StoreData.Customer customer = CustomerManager.GetCustomer(instance.data.main_area, customer_id);
 			// Only customers that reached the states compared here are placed in the cooking
 			// field. All others go to this scene and are tracked in customers.
-			if (field != null && field.type == Field.Type.FreeCooking && customer.state >= Data.StoreData.Customer.State.BAKED && customer.state >= Data.StoreData.Customer.State.FIXED) {
+			if (field != null && field.type == Field.Type.FreeCooking && customer.state >= Data.StoreData.Customer.eState.BAKED && customer.state >= Data.StoreData.Customer.eState.FIXED) {
 				character = field._addCharacter (customer_id, type, id, clothes, purpose);
 				character.FieldMask ();
 			} else {

@@ -418,7 +418,7 @@ public class ParttimeManager : MonoBehaviour
             {
                 character.SetPurpose(Target.Purpose.Wagon);
             }
-            else if (result && Manager.SceneType.Wagon == character.GetManager().scene_type)
+            else if (result && Manager.SceneType.Store == character.GetManager().scene_type)
             {
                 // Only workers leaving the wagon scene for flyers or harvest say a going-out line.
                 if (Target.Purpose.Flyers == purpose || Target.IsHarvest(purpose))
@@ -497,7 +497,7 @@ public class ParttimeManager : MonoBehaviour
     /// </summary>
     private static bool IsStayScene(int chara_id)
     {
-        if (Manager.SceneType.Wagon == instance.m.scene_type && Data.ePlace.VISIT_AREA == instance.worker[chara_id].place)
+        if (Manager.SceneType.Store == instance.m.scene_type && Data.ePlace.VISIT_AREA == instance.worker[chara_id].place)
         {
             return true;
         }

@@ -2,8 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using Data;
-using Common;
+using static Data;
+using static Common;
 
 public class UIMission : MonoBehaviour
 {

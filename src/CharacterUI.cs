@@ -1,0 +1,7 @@
+public class CharacterUI
+{
+	public enum UIType
+	{
+		Status,
+	}
+}

@@ -1,0 +1,59 @@
+// Stand-in for the Unity engine: the application's platform, network state, paths and Quit (all settable by the host).
+using System.IO;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0,
+		OSXPlayer = 1,
+		WindowsPlayer = 2,
+		WindowsEditor = 7,
+		IPhonePlayer = 8,
+		Android = 11,
+		LinuxPlayer = 13,
+		LinuxEditor = 16,
+	}
+
+	public enum NetworkReachability
+	{
+		NotReachable,
+		ReachableViaCarrierDataNetwork,
+		ReachableViaLocalAreaNetwork,
+	}
+
+	public static class Application
+	{
+		static string _persistentDataPath;
+		static string _dataPath;
+
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsEditor;
+
+		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+
+		/// <summary>Default: the folder "save" under the working directory.</summary>
+		public static string persistentDataPath
+		{
+			get { return _persistentDataPath ?? Path.Combine(Directory.GetCurrentDirectory(), "save"); }
+			set { _persistentDataPath = value; }
+		}
+
+		/// <summary>Default: the working directory.</summary>
+		public static string dataPath
+		{
+			get { return _dataPath ?? Directory.GetCurrentDirectory(); }
+			set { _dataPath = value; }
+		}
+
+		public static bool isPlaying
+		{
+			get { return true; }
+		}
+
+		/// <summary>Sends OnApplicationQuit and ends the player loop (Host.Quit).</summary>
+		public static void Quit()
+		{
+			Host.Quit();
+		}
+	}
+}
