@@ -63,7 +63,7 @@ public static class Program
   --dt S            frame time in seconds (default 0.05)
   --every N         print the state every N seconds (default: only at the end)
   --pause-at N      send OnApplicationPause(true) at N seconds
-  --resume-at N     send OnApplicationPause(false) at N seconds
+  --resume-at N     send OnApplicationPause(false) at N seconds (the paused span counts as time away)
   --back-at N       press the back key (Escape) at N seconds
   --quit-at N       quit the application at N seconds
   --android         run as the Android platform";
@@ -95,18 +95,44 @@ public static class Program
 
 		int frames = Frame( seconds, dt );
 		int report = Frame( every, dt );
+		Manager scene = Manager.GetSceneManager();
+		Report( 0f );
+		bool paused = false;
 		for( int f = 1; f <= frames && Host.running; ++f )
 		{
-			if( f == Frame( pause_at, dt ) ) Host.SendApplicationPause( true );
-			if( f == Frame( resume_at, dt ) ) Host.SendApplicationPause( false );
+			if( f == Frame( pause_at, dt ) )
+			{
+				Host.SendApplicationPause( true );
+				paused = true;
+			}
+			if( f == Frame( resume_at, dt ) && paused )
+			{
+				// No frames run while the game is in the background, but the device's clock runs on:
+				// the paused span is time away.
+				Data.Init().system_time -= (long)( ( resume_at - pause_at ) * TimeSpan.TicksPerSecond );
+				paused = false;
+				Host.SendApplicationPause( false );
+			}
 			if( f == Frame( quit_at, dt ) ) Application.Quit();
 			Input.SetKey( KeyCode.Escape, f == Frame( back_at, dt ) );
 			if( !Host.running ) break;
+			if( paused ) continue;
 			Host.Step( dt );
+			if( Manager.GetSceneManager() != scene )
+			{
+				scene = Manager.GetSceneManager();
+				Console.WriteLine( $"== {f * dt:F0} s: the wagon scene loaded again" );
+			}
 			if( report > 0 && f % report == 0 && f < frames ) Report( f * dt );
 		}
-		if( Host.running ) Report( frames * dt );
-		else Console.WriteLine( "The game quit." );
+		if( !Host.running )
+		{
+			Console.WriteLine( "The game quit." );
+			return 0;
+		}
+		Report( frames * dt );
+		// The run ends as the player closes the game: it saves on quit.
+		Application.Quit();
 		return 0;
 	}
 
@@ -123,7 +149,7 @@ public static class Program
 	static void Report( float t )
 	{
 		Data data = Data.Init();
-		Console.WriteLine( $"== {t:F0} s: coins {data.coin}, total coins {data.total_coin}, main dog {data.main_id}, store {data.main_area}" );
+		Console.WriteLine( $"== {t:F0} s: coins {data.coin}, total coins {data.total_coin}, main dog {data.main_id}, store {data.main_area}, running time {data.running_time} s" );
 		for( int a = 0; a < data.store_data.Length; ++a )
 		{
 			Data.StoreData store = data.store_data[ a ];

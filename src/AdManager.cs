@@ -211,6 +211,7 @@ public class AdManager : MonoBehaviour
 		data.InterstitialFlag(false);
 	  	field.main_dog.SetDesignedSpeech(Speech.TextPattern.SEE_YOU, 2.0f );
 		field.Close(false);
+		Manager.Resume();
 		instance.m.tm.SetMode( TouchManager.MainMode );
 	}
 

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -24,10 +23,36 @@ public class CharacterJobs : Character
 	}
 
 	/// <summary>
-	/// A free point inside the worker's territory.
+	/// Dropped in drop: the field takes it in (FieldJobs.Add). Sent back to its previous area, it
+	/// is taken in there again, so the area's roster keeps it.
+	/// </summary>
+	public void Dropped(Territory drop)
+	{
+		field.Add(drop, this);
+		if (territory != drop)
+		{
+			SetArea();
+			field.Add(territory, this);
+		}
+	}
+
+	/// <summary>
+	/// It stands in the area of its territory's id: a newcomer walks in through AreaAdd_n, which
+	/// has the id of its area Area_n (listed before it in the field's territories).
+	/// </summary>
+	public void SetArea()
+	{
+		SetTerritory(field.territories.Find(a => a.id == territory.id));
+	}
+
+	/// <summary>
+	/// A free point inside the worker's territory (its bottom centre when none is found).
 	/// </summary>
 	public Vector2 GetSafetyPoint(int retry)
 	{
-		throw new NotImplementedException();
+		Utils.Corner corner = territory.OutlineTerritory();
+		Vector2 result = new Vector2((corner.left + corner.right) / 2f, corner.bottom);
+		GetSafetyPoint(corner, retry, ref result);
+		return result;
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -99,73 +100,128 @@ public class Common
 		}
 
 		public Character character;
+		private GameObject obj;
+		private SpriteMask mask;
+		private int order;
 
+		/// <summary>
+		/// The popup under parent: a mask ("mask") framing the character made for ui_type (a UI
+		/// character, not touchable) with its id and clothes, shown in its graphics.
+		/// </summary>
 		public CharacterArea(Type type, Manager m, Transform parent, Character.Type chara_type, int id, Clothes.Set clothes, CharacterUI.UIType ui_type)
 		{
-			throw new NotImplementedException();
+			obj = new GameObject("CharacterArea_" + type);
+			obj.layer = parent.gameObject.layer;
+			obj.transform.SetParent(parent, false);
+			mask = obj.transform.Find("mask").gameObject.AddComponent<SpriteMask>();
+			mask.sprite = Resources.Load<Sprite>("Sprite/Common/CharacterArea/" + ui_type);
+
+			GameObject c = UnityEngine.Object.Instantiate(PrefabData.GetCharacter(), obj.transform, false);
+			character = c.AddComponent<Character>();
+			character.name = Converter.CharacterStr(chara_type) + "_" + id;
+			character.Init(m, chara_type, id, clothes.head, clothes.tops, clothes.bottoms, true);
+			character.touch.SetEnabled(false);
+			character.FieldMask();
+			character.SetGraphics();
 		}
 
 		public void Remove()
 		{
-			throw new NotImplementedException();
+			UnityEngine.Object.Destroy(obj);
 		}
 
 		public void SetPosition(Vector2 pos)
 		{
-			throw new NotImplementedException();
+			Utils.SetPosition(obj.transform, pos);
 		}
 
+		/// <summary>The character's sprites are drawn from order up.</summary>
 		public void SetOrderInLayer(int order)
 		{
-			throw new NotImplementedException();
+			this.order = order;
+			Utils.SetOrderInLayer(character.gameObject, order);
 		}
 
+		/// <summary>The mask shows what is drawn from the set order up to range.</summary>
 		public void SetCustomRange(int range)
 		{
-			throw new NotImplementedException();
+			mask.isCustomRangeActive = true;
+			mask.backSortingOrder = order - 1;
+			mask.frontSortingOrder = range;
 		}
 
+		/// <summary>The character and its mask are drawn in the sorting layer.</summary>
 		public void SetCustomSortingLayer(string layer)
 		{
-			throw new NotImplementedException();
+			// The speech keeps its own layer (Character.SetSpeechSortingLayer).
+			List<SpriteRenderer> speech = new List<SpriteRenderer>();
+			foreach (Speech sp in character.GetComponentsInChildren<Speech>())
+			{
+				speech.AddRange(sp.GetComponentsInChildren<SpriteRenderer>());
+			}
+			foreach (SpriteRenderer sr in character.GetComponentsInChildren<SpriteRenderer>())
+			{
+				if (!speech.Contains(sr))
+				{
+					sr.sortingLayerName = layer;
+				}
+			}
+			mask.backSortingLayerID = mask.frontSortingLayerID = SortingLayer.NameToID(layer);
 		}
 	}
 
 	/// <summary>
-	/// The total-coins popup under the coin counter.
+	/// The total-coins popup under the coin counter: all coins earned ("text").
 	/// </summary>
 	public class Total
 	{
+		private GameObject obj;
+
 		public Total(Transform parent, Vector2 pos, int total_coin)
 		{
-			throw new NotImplementedException();
+			obj = Utils.Load("Prefab/Common/Total", parent);
+			Utils.SetPosition(obj.transform, pos);
+			CustomText text = obj.transform.Find("text").GetComponent<CustomText>();
+			text.Init();
+			text.SetText(total_coin.ToString());
 		}
 
+		/// <summary>True while the popup shows (it goes with its parent too).</summary>
 		public bool IsRunning()
 		{
-			throw new NotImplementedException();
+			return obj != null;
 		}
 
 		public void Remove()
 		{
-			throw new NotImplementedException();
+			UnityEngine.Object.Destroy(obj);
 		}
 	}
 
 	/// <summary>
 	/// The present box's prompt: watch a video for coins (OK: Manager.CoinVideoOK, Cancel:
-	/// Manager.CoinVideoCancel).
+	/// Manager.CoinVideoCancel). While it shows, only touch events are taken.
 	/// </summary>
 	public class UICoinPresent
 	{
+		private GameObject obj;
+
+		/// <summary>The prompt over the scene showing the coins ("coin"), with its "ok" and "cancel".</summary>
 		public UICoinPresent(Manager m, int coin)
 		{
-			throw new NotImplementedException();
+			obj = Utils.Load("Prefab/Common/UICoinPresent", Camera.main.transform);
+			CustomText text = obj.transform.Find("coin").GetComponent<CustomText>();
+			text.Init();
+			text.SetText(coin.ToString());
+			obj.transform.Find("ok").GetComponent<TouchEvent>().ClickUp.AddListener(m.CoinVideoOK);
+			obj.transform.Find("cancel").GetComponent<TouchEvent>().ClickUp.AddListener(m.CoinVideoCancel);
+			m.tm.SetMode(TouchManager.OccupiedMode);
 		}
 
 		public void Remove(Manager m)
 		{
-			throw new NotImplementedException();
+			m.tm.SetMode(TouchManager.MainMode);
+			UnityEngine.Object.Destroy(obj);
 		}
 	}
 }

@@ -22,6 +22,8 @@ public class Data : MonoBehaviour
 	/// <summary>Foods one fridge dish holds.</summary>
 	public const int DishFoodMax = 10;
 	public const int StartCoin = 100;
+	/// <summary>Seconds of play between present boxes (SetRunningTime).</summary>
+	public const int PresentInterval = 300;
 	public const int StatusMax = 100;
 	public const int MotivationMax = 100;
 	/// <summary>Experience for each next skill level (levels 0..5).</summary>
@@ -141,15 +143,23 @@ public class Data : MonoBehaviour
 	[Serializable]
 	public class MissionData
 	{
+		/// <summary>
+		/// The mission list's ten categories, in list order (AttractCustomers is index 0, which
+		/// UIMission relies on). The last four no code names.
+		/// </summary>
 		public enum CategoryType
 		{
 			None = -1,
-			MakeCrepe,
 			AttractCustomers,
+			MakeCrepe,
 			SalesCrepe,
 			Earnings,
 			Jobs,
 			Lifework,
+			Category_7,
+			Category_8,
+			Category_9,
+			Category_10,
 		}
 
 		/// <summary>Item ids within their category.</summary>
@@ -160,8 +170,11 @@ public class Data : MonoBehaviour
 			Earnings_3 = 2,
 		}
 
-		/// <summary>Items per category, by (int)CategoryType; the mission list shows 10 categories.</summary>
-		public static readonly int[] ItemMax = { 3, 3, 3, 3, 3, 3, 3, 3, 3, 3 };
+		/// <summary>
+		/// Items per category, by (int)CategoryType; read from the gaps between UIMission's
+		/// CategoryY (a title and 0.155 per item); the last category's count is not given there.
+		/// </summary>
+		public static readonly int[] ItemMax = { 1, 3, 1, 3, 4, 4, 2, 2, 2, 2 };
 
 		public int[] achievement;
 
@@ -490,14 +503,20 @@ public class Data : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The unpaid version's restriction follows the purchases: ads go only once purchase[0] is paid.
+	/// </summary>
 	public void SetRestrict()
 	{
-		throw new NotImplementedException();
+		no_ads = purchase[0] == 1;
 	}
 
+	/// <summary>
+	/// The one scrolled list, the mission list, builds its ScrollData itself from
+	/// MissionData.ItemMax (UIMission.Init), so the data has none of its own to build.
+	/// </summary>
 	public void CreateScrollData()
 	{
-		throw new NotImplementedException();
 	}
 
 	public eLang Lang()
@@ -516,9 +535,19 @@ public class Data : MonoBehaviour
 		main_place = place;
 	}
 
+	/// <summary>
+	/// Every PresentInterval seconds of play in a store, a present box offers the loaded video
+	/// for coins (Manager.SetPresentBox; one at a time).
+	/// </summary>
 	public void SetRunningTime(int time)
 	{
 		running_time = time;
+		Manager m = Manager.GetSceneManager();
+		if (running_time % PresentInterval == 0 && m.scene_type == Manager.SceneType.Store && AdManager.IsVideoLoadCompleted())
+		{
+			Territory territory = m.GetDefaultTerritory();
+			m.SetPresentBox(m.transform.InverseTransformPoint(territory.transform.position), territory);
+		}
 	}
 
 	public void SetSystemTime()
@@ -619,9 +648,15 @@ public class Data : MonoBehaviour
 		store_data[area].plates[plate_id].use_chara = chara_id;
 	}
 
+	/// <summary>
+	/// Sets the plate's crepe state and tells the wagon on show (CrepeManager.Changed).
+	/// </summary>
 	public void SetCrepeState(int area, int plate_id, StoreData.Crepe.eState state)
 	{
-		store_data[area].plates[plate_id].cook_crepe.state = state;
+		StoreData.Crepe crepe = store_data[area].plates[plate_id].cook_crepe;
+		StoreData.Crepe.eState old_state = crepe.state;
+		crepe.state = state;
+		CrepeManager.Changed(store_data[area], plate_id, old_state);
 	}
 
 	public void SetCrepeTopping(int area, int plate_id, eFoodType food_type)

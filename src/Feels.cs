@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -23,34 +22,59 @@ public class Feels : MonoBehaviour
 		Simple,
 	}
 
+	private SpriteRenderer balloon;
+	private SpriteRenderer icon;
+
+	/// <summary>
+	/// A balloon ("feels") over owner, drawn above the characters of m; nothing shows until a Set.
+	/// </summary>
 	public static Feels Create(Manager m, Character owner)
 	{
-		throw new NotImplementedException();
+		GameObject obj = Utils.Load("Prefab/Feels", owner.transform);
+		obj.name = "feels";
+		Feels feels = obj.GetComponent<Feels>();
+		feels.balloon = obj.transform.Find("balloon").GetComponent<SpriteRenderer>();
+		feels.icon = obj.transform.Find("icon").GetComponent<SpriteRenderer>();
+		feels.balloon.enabled = false;
+		feels.icon.enabled = false;
+		feels.balloon.sortingOrder = m.last_order_in_layer;
+		feels.icon.sortingOrder = m.last_order_in_layer + 1;
+		return feels;
 	}
 
+	/// <summary>Drawn inside the field's mask.</summary>
 	public void FieldMask()
 	{
-		throw new NotImplementedException();
+		balloon.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
+		icon.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
 	}
 
 	public void SetSmile()
 	{
-		throw new NotImplementedException();
+		SetIcon(Type.Smile);
 	}
 
 	public void SetBitterSmile()
 	{
-		throw new NotImplementedException();
+		SetIcon(Type.BitterSmile);
 	}
 
+	/// <summary>The food wanted (Strawberry..Mushroom).</summary>
 	public void SetHarvest(Type type)
 	{
-		throw new NotImplementedException();
+		SetIcon(type);
 	}
 
 	public void SetBalloon(BalloonType type)
 	{
-		throw new NotImplementedException();
+		balloon.sprite = Resources.Load<Sprite>("Sprite/Feels/Balloon" + type);
+		balloon.enabled = true;
+	}
+
+	private void SetIcon(Type type)
+	{
+		icon.sprite = Resources.Load<Sprite>("Sprite/Feels/" + type);
+		icon.enabled = true;
 	}
 
 	public void SetPosition(Vector2 pos)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -30,11 +31,15 @@ public class Field : Manager
 		HarvestMushroom,
 	}
 
+	/// <summary>The field's open animation; played backwards it closes the field.</summary>
+	private const string OpenAnim = "FieldOpen";
+
 	public Type type;
 	protected Manager m;
 	protected State state = State.None;
 	protected float frame_speed = 1.0f;
 	protected UnityAction cancel_touch_event;
+	private bool screen_touched;
 
 	/// <summary>
 	/// Hides Manager's Awake (messages are found on the most derived class first): a field is set
@@ -60,9 +65,41 @@ public class Field : Manager
 	{
 	}
 
+	/// <summary>
+	/// Sets the field up on the scene's Manager m: its territories, its own copy of the main dog,
+	/// Post(), then the open animation; CompletedOpen(true) once it has played.
+	/// </summary>
 	public virtual void Init(Manager m)
 	{
-		throw new NotImplementedException();
+		this.m = m;
+		data = m.data;
+		area = m.area;
+		scene_type = SceneType.Field;
+		SetTerritory();
+
+		Data.Worker worker = data.worker[data.main_id];
+		main_dog = Character.Create(this, Character.Type.Dog, data.main_id);
+		main_dog.name = "main_" + main_dog.name;
+		main_dog.AddClothesHead(worker.clothes.head);
+		main_dog.AddClothesTops(worker.clothes.tops);
+		main_dog.AddClothesBottoms(worker.clothes.bottoms);
+		main_dog.SetGraphics();
+
+		state = State.Open;
+		Post();
+		StartCoroutine(Open());
+	}
+
+	private IEnumerator Open()
+	{
+		Animation anim = GetComponent<Animation>();
+		Utils.Play(anim, OpenAnim, frame_speed, 0f);
+		while (anim.isPlaying)
+		{
+			yield return null;
+		}
+		state = State.Running;
+		CompletedOpen(true);
 	}
 
 	/// <summary>Called once the field's territories are set; the base has nothing to place.</summary>
@@ -75,14 +112,55 @@ public class Field : Manager
 	{
 	}
 
+	/// <summary>
+	/// Removes the field: at once when immediate, else after the open animation played backwards.
+	/// Subclasses hand their characters back to the scene first.
+	/// </summary>
 	public virtual void Close(bool immediate = false)
 	{
-		throw new NotImplementedException();
+		state = State.Close;
+		StopAllCoroutines();
+		if (immediate)
+		{
+			Destroy(gameObject);
+		}
+		else
+		{
+			Sound.PlaySe(Sound.SeType.FieldClose);
+			StartCoroutine(Closing());
+		}
 	}
 
+	private IEnumerator Closing()
+	{
+		Animation anim = GetComponent<Animation>();
+		Utils.Play(anim, OpenAnim, -frame_speed, 1f);
+		while (anim.isPlaying)
+		{
+			yield return null;
+		}
+		Destroy(gameObject);
+	}
+
+	/// <summary>
+	/// Once a frame from the field's Update: drawing order and z of the field's characters, and
+	/// the cancel event when a touch lands outside every touch event.
+	/// </summary>
 	protected void FieldUpdate()
 	{
-		throw new NotImplementedException();
+		if (state == State.None)
+		{
+			return;
+		}
+		SetOrderInLayer();
+		SetPositionZ();
+
+		bool touched = m.tm.IsExecuteScreenTouchEvent();
+		if (touched && !screen_touched && state == State.Running && cancel_touch_event != null)
+		{
+			cancel_touch_event();
+		}
+		screen_touched = touched;
 	}
 
 	/// <summary>Speed of the frame's open and close animation.</summary>
@@ -97,28 +175,43 @@ public class Field : Manager
 		cancel_touch_event = callback;
 	}
 
+	/// <summary>Shows the button fully and lets it take touches.</summary>
 	protected void ButtonEnabled(ButtonObject button)
 	{
-		throw new NotImplementedException();
+		SetButtonAlpha(button, 1f);
+		button.SetEnabled(true);
 	}
 
+	/// <summary>Keeps the button's look; enabled says whether it takes touches.</summary>
 	protected void ButtonDisabled(ButtonObject button, bool enabled)
 	{
-		throw new NotImplementedException();
+		button.SetEnabled(enabled);
 	}
 
+	/// <summary>Dims the button to alpha; enabled says whether it takes touches.</summary>
 	protected void ButtonDisabled(ButtonObject button, float alpha, bool enabled)
 	{
-		throw new NotImplementedException();
+		SetButtonAlpha(button, alpha);
+		button.SetEnabled(enabled);
 	}
 
+	private static void SetButtonAlpha(ButtonObject button, float alpha)
+	{
+		foreach (SpriteRenderer sr in button.GetComponentsInChildren<SpriteRenderer>())
+		{
+			sr.color = Utils.Alpha(sr.color, alpha);
+		}
+	}
+
+	/// <summary>The native ad shown over a field of this type.</summary>
 	protected void ShowNative(Type type)
 	{
-		throw new NotImplementedException();
+		m.ShowNativeAds();
 	}
 
+	/// <summary>True while the field is open and running, so the player may work in it.</summary>
 	public bool IsImpossibleWork()
 	{
-		throw new NotImplementedException();
+		return state == State.Running;
 	}
 }

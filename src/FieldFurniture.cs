@@ -1,22 +1,25 @@
-using System;
+using UnityEngine;
 
 /// <summary>
 /// The furniture field: the box, sales and delivery popups.
 /// </summary>
 public class FieldFurniture : Field
 {
+	/// <summary>The open popups; null while closed.</summary>
+	private GameObject box, sales, delivery;
+
 	public bool IsBoxShow()
 	{
-		throw new NotImplementedException();
+		return box != null;
 	}
 
 	public bool IsSalesShow()
 	{
-		throw new NotImplementedException();
+		return sales != null;
 	}
 
 	public bool IsDeliveryShow()
 	{
-		throw new NotImplementedException();
+		return delivery != null;
 	}
 }

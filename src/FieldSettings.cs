@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -8,8 +7,10 @@ public class FieldSettings : Field
 {
 	public GameObject detail;
 
+	/// <summary>Closes the open settings page.</summary>
 	public void PushedClosed()
 	{
-		throw new NotImplementedException();
+		Destroy(detail);
+		detail = null;
 	}
 }

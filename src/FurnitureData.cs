@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Table of furniture prefabs by type, loaded once.
+/// Table of furniture prefabs by type, loaded at each scene start.
 /// </summary>
 public static class FurnitureData
 {
@@ -11,10 +11,6 @@ public static class FurnitureData
 
 	public static void Init()
 	{
-		if (prefabs != null)
-		{
-			return;
-		}
 		prefabs = new Dictionary<Furniture.Type, GameObject>();
 		foreach (Furniture.Type type in Enum.GetValues(typeof(Furniture.Type)))
 		{

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -6,17 +5,52 @@ using UnityEngine;
 /// </summary>
 public class Gauge : MonoBehaviour
 {
+	/// <summary>Part of the full bar a smooth Set moves per second.</summary>
+	public const float SmoothSpeed = 1.0f;
+
 	private float length;
 	private bool fix_sprite;
+	private SpriteRenderer bar;
+	private Sprite bar_sprite;
+	private float value;
+	private float target;
 
+	/// <summary>The bar ("bar") is length long when full.</summary>
 	public void Init(float length)
 	{
 		this.length = length;
+		bar = transform.Find("bar").GetComponent<SpriteRenderer>();
+		bar_sprite = bar.sprite;
 	}
 
+	/// <summary>Fills the bar to value (0..1): at once, or moving there when smooth.</summary>
 	public void Set(float value, bool smooth)
 	{
-		throw new NotImplementedException();
+		target = Mathf.Clamp01(value);
+		if (!smooth)
+		{
+			this.value = target;
+		}
+		Draw();
+	}
+
+	private void Update()
+	{
+		if (value != target)
+		{
+			value = Mathf.MoveTowards(value, target, SmoothSpeed * Time.deltaTime);
+			Draw();
+		}
+	}
+
+	/// <summary>The bar's width follows the value; its sprite turns Full when full, unless fixed.</summary>
+	private void Draw()
+	{
+		if (!fix_sprite)
+		{
+			bar.sprite = value >= 1f ? SpriteCommon.GetGaugeBar(SpriteCommon.GaugeBar.Full) : bar_sprite;
+		}
+		bar.size = new Vector2(length * value, bar.size.y);
 	}
 
 	/// <summary>
@@ -29,7 +63,8 @@ public class Gauge : MonoBehaviour
 
 	public void SetSprite(Sprite sprite)
 	{
-		throw new NotImplementedException();
+		bar.sprite = sprite;
+		bar.size = new Vector2(length * value, bar.size.y);
 	}
 
 	public void FieldCustom(SpriteMaskInteraction interaction)

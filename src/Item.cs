@@ -1,4 +1,4 @@
-using System;
+using UnityEngine;
 
 /// <summary>
 /// Something a character holds (Character.AddItem / ReleaseItem).
@@ -18,6 +18,8 @@ public class Item
 
 	public Type type;
 	public Data.eFoodType crepe_type = Data.eFoodType.NONE;
+	/// <summary>How the holder draws the item against a field's mask.</summary>
+	public SpriteMaskInteraction mask = SpriteMaskInteraction.None;
 
 	public Item(Type type)
 	{
@@ -34,6 +36,6 @@ public class Item
 	/// </summary>
 	public void FieldCookingMask()
 	{
-		throw new NotImplementedException();
+		mask = SpriteMaskInteraction.VisibleInsideMask;
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -44,9 +43,12 @@ public static class Loading
 		SceneManager.LoadScene(scene.ToString());
 	}
 
-	/// <summary>Whether the help shown on the loading screen is open.</summary>
+	/// <summary>
+	/// Whether the help shown on the loading screen is open. Scenes load at the end of the frame
+	/// with no loading screen, so it never is.
+	/// </summary>
 	public static bool IsHelpShow()
 	{
-		throw new NotImplementedException();
+		return false;
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -16,10 +15,26 @@ public class Speech : MonoBehaviour
 	}
 
 	/// <summary>
+	/// A balloon under owner at pos showing the speech sprite name (texts are sprites).
+	/// </summary>
+	public static Speech Create(Character owner, string name, Vector2 pos)
+	{
+		GameObject obj = new GameObject("speech");
+		obj.layer = owner.gameObject.layer;
+		obj.transform.SetParent(owner.transform, false);
+		Utils.SetPosition(obj.transform, pos);
+		obj.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Sprite/Speech/Balloon");
+		SpriteRenderer text = obj.transform.Find("text").GetComponent<SpriteRenderer>();
+		text.sprite = Resources.Load<Sprite>("Sprite/Speech/" + name);
+		text.sortingOrder = 1;
+		return obj.AddComponent<Speech>();
+	}
+
+	/// <summary>
 	/// Sorts the balloon's renderers from <paramref name="order"/> on; returns the next free order.
 	/// </summary>
 	public int SetOrderInLayer(int order)
 	{
-		throw new NotImplementedException();
+		return Territory.SortRenderers(GetComponentsInChildren<SpriteRenderer>(), order);
 	}
 }

@@ -1,10 +1,12 @@
-using System;
 using UnityEngine;
 
+/// <summary>
+/// The villa's house: its colours by part.
+/// </summary>
 public class TerritoryVillaHouse : Territory
 {
 	public void SetColor(Data.VillaData.ColorParts parts, Color color)
 	{
-		throw new NotImplementedException();
+		transform.Find("Bg/Color_" + (int)parts).GetComponent<SpriteRenderer>().color = color;
 	}
 }

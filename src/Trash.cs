@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -6,8 +5,16 @@ using UnityEngine;
 /// </summary>
 public class Trash : MonoBehaviour
 {
+	/// <summary>
+	/// Draws the trash from sorting order order on; enabled says whether it takes touches itself
+	/// (things are dropped on it by their rect, not by touch).
+	/// </summary>
 	public void Init(int order, bool enabled)
 	{
-		throw new NotImplementedException();
+		Utils.SetOrderInLayer(gameObject, order);
+		foreach (BoxCollider2D collider in GetComponents<BoxCollider2D>())
+		{
+			collider.enabled = enabled;
+		}
 	}
 }

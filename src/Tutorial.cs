@@ -24,7 +24,7 @@ public static class Tutorial
 	/// </summary>
 	public static bool IsAchieved(Data.MissionData.CategoryType category)
 	{
-		throw new NotImplementedException();
+		return Array.TrueForAll(m.data.mission[(int)category].achievement, a => a == 1);
 	}
 
 	public static bool IsAchieved(Data.MissionData.CategoryType category, int item_id)
@@ -38,7 +38,8 @@ public static class Tutorial
 	}
 
 	/// <summary>
-	/// Records the item achieved and saves; true when it was not achieved before.
+	/// Records the item achieved and saves, and shows its Completed banner; true when it was not
+	/// achieved before.
 	/// </summary>
 	public static bool SetMissionAchieved(Data.MissionData.CategoryType category, int item_id)
 	{
@@ -46,6 +47,40 @@ public static class Tutorial
 			return false;
 		}
 		m.data.Save();
+		UIMission.Completed(m, category, item_id, CompletedClosed);
 		return true;
+	}
+
+	/// <summary>The tutorial: the MakeCrepe missions, done in item order.</summary>
+	private const Data.MissionData.CategoryType TutorialCategory = Data.MissionData.CategoryType.MakeCrepe;
+
+	/// <summary>
+	/// After a Completed banner: the tutorial finished when its last mission was the one done,
+	/// else the pickup of the tutorial's next mission.
+	/// </summary>
+	private static void CompletedClosed(Data.MissionData.CategoryType category, int item_id)
+	{
+		Closed(category, item_id);
+		if (category == TutorialCategory && IsAchieved(TutorialCategory)) {
+			// The finished screen pauses the game; its end resumes it.
+			UIMission.TutorialFinished(m, (c, i) => Manager.Resume());
+		} else {
+			Pickup();
+		}
+	}
+
+	/// <summary>Opens the pickup of the tutorial's next mission; none once all are done.</summary>
+	public static void Pickup()
+	{
+		int next = Array.IndexOf(m.data.mission[(int)TutorialCategory].achievement, 0);
+		if (next >= 0) {
+			UIMission.Pickup(m, TutorialCategory, next, Closed);
+		}
+	}
+
+	/// <summary>A closed pickup or banner gives the scene its touches back.</summary>
+	private static void Closed(Data.MissionData.CategoryType category, int item_id)
+	{
+		m.tm.SetMode(TouchManager.MainMode);
 	}
 }

@@ -226,6 +226,7 @@ public class UIMission : MonoBehaviour
 
         close_button = transform.Find("outline_bottom/close_button").GetComponent<ButtonObject>();
         close_button.Init();
+        close_button.GetComponent<TouchEvent>().ClickUp.AddListener(Close);
         close_button.SetEnabled(false);
 
         scroller = transform.Find("scroller").GetComponent<Scroller>();
@@ -279,6 +280,7 @@ public class UIMission : MonoBehaviour
 
         close_button = transform.Find("outline_bottom/close_button").GetComponent<ButtonObject>();
         close_button.Init();
+        close_button.GetComponent<TouchEvent>().ClickUp.AddListener(Close);
         close_button.SetEnabled(false);
 
         // The pop-up has a single item slot. item_id picks the text, but the check mark always

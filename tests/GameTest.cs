@@ -16,7 +16,11 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		Host.Reset();
+		Input.Reset();
 		Application.persistentDataPath = dir;
+		Application.platform = RuntimePlatform.WindowsEditor;
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		WebMediator.fail = false;
 	}
 
 	public void Dispose()

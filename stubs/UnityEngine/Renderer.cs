@@ -89,6 +89,12 @@ namespace UnityEngine
 	public sealed class SpriteMask : Renderer
 	{
 		public Sprite sprite;
+		/// <summary>When set, the mask acts on renderers from back to front sorting order/layer only.</summary>
+		public bool isCustomRangeActive;
+		public int frontSortingOrder;
+		public int backSortingOrder;
+		public int frontSortingLayerID;
+		public int backSortingLayerID;
 	}
 
 	/// <summary>Art the project does not ship is a blank placeholder sprite: 1 x 1 world units, 100 px a unit.</summary>

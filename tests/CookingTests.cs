@@ -1,0 +1,186 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Job 6: the cooking field, played through touches.
+/// </summary>
+public class CookingTests : GameTest
+{
+	const float Dt = 0.05f;
+	readonly Data data;
+	readonly Data.StoreData store;
+
+	/// <summary>
+	/// The HARVEST store with three strawberries in the fridge and customer 0 ordering a
+	/// strawberry crepe at plate 1 (customer 1, wanting a banana, at plate 3); crepe making
+	/// learnt, so foods can be dragged.
+	/// </summary>
+	public CookingTests()
+	{
+		WagonScene.Register();
+		Host.LoadScene( WagonScene.Name );
+		Run( 6f, Dt );
+		data = Data.Init();
+		store = data.store_data[ 0 ];
+		store.fridge.dishes[ 0 ].type = Data.eFoodType.STRAWBERRY;
+		store.fridge.dishes[ 0 ].count = 3;
+		for( int i = 0; i < 3; ++i ) data.SetMissionAchievement( Data.MissionData.CategoryType.MakeCrepe, i );
+		Order( 0, 0, Data.eFoodType.STRAWBERRY );
+		Order( 1, 2, Data.eFoodType.BANANA );
+	}
+
+	void Order( int customer_id, int plate, Data.eFoodType food )
+	{
+		store.customers.Add( new Data.StoreData.Customer { customer_id = customer_id, type = Character.Type.Dog, id = 3, request_food = food, state = Data.StoreData.Customer.eState.WAIT_PURCHASE_1 + plate } );
+		store.order_customer.Add( customer_id );
+		store.plates[ plate ].wait_chara = customer_id;
+	}
+
+	/// <summary>The wagon scene (re)loaded on the data set up, with the cooking field opened from the work button.</summary>
+	static FieldCooking Open()
+	{
+		Host.LoadScene( WagonScene.Name );
+		Host.Step( Dt );
+		FieldCooking field = (FieldCooking)UI.OpenWorkField( UIBottomContents.WorkType.Cooking );
+		Run( 1.5f, Dt );
+		return field;
+	}
+
+	static void Pointer( Vector3 world, bool down )
+	{
+		Input.SetMouse( Camera.main.WorldToScreenPoint( world ), down );
+		Host.Step( Dt );
+	}
+
+	static void Tap( Vector3 world )
+	{
+		Pointer( world, true );
+		Pointer( world, false );
+	}
+
+	static void Drag( Vector3 from, Vector3 to )
+	{
+		Pointer( from, true );
+		for( int i = 1; i <= 4; ++i ) Pointer( Vector3.Lerp( from, to, i / 4f ), true );
+		Pointer( to, false );
+	}
+
+	/// <summary>The crepe's bake (and, with burn, its keeping) time passes.</summary>
+	static void Elapse( Data.StoreData.Crepe crepe, bool burn )
+	{
+		crepe.start_time -= ( crepe.limit + ( burn ? CrepeManager.BURNT_TIME : 0 ) + 1 ) * TimeSpan.TicksPerSecond;
+		Run( 1.1f, Dt );
+	}
+
+	[Fact]
+	public void BakeTopServeTrashAndClose()
+	{
+		FieldCooking field = Open();
+		Assert.Same( field, UI.GetField() );
+		Crepe[] crepes = field.GetCrepes();
+		Data.StoreData.Crepe plate1 = store.plates[ 0 ].cook_crepe, plate2 = store.plates[ 1 ].cook_crepe;
+
+		Tap( crepes[ 0 ].transform.position );
+		Assert.Equal( Data.StoreData.Crepe.eState.BAKING, plate1.state );
+		Elapse( plate1, false );
+		Assert.Equal( Data.StoreData.Crepe.eState.BAKED, plate1.state );
+
+		Drag( field.transform.Find( "Fridge/Food_1" ).position, crepes[ 0 ].transform.position );
+		Assert.Equal( Data.StoreData.Crepe.eState.COMPLETE, plate1.state );
+		Assert.Equal( Data.eFoodType.STRAWBERRY, plate1.food_type );
+		Assert.Equal( 2, store.fridge.dishes[ 0 ].count );
+
+		int coin = data.coin;
+		Drag( crepes[ 0 ].transform.position, field.GetCustomers()[ 0 ].position );
+		Assert.Equal( coin + Price.BuyCrepe( Data.eFoodType.STRAWBERRY ), data.coin );
+		Assert.Equal( 1, data.MissionAchievement( Data.MissionData.CategoryType.SalesCrepe, 0 ) );
+		Assert.Equal( Data.StoreData.Crepe.eState.NONE, plate1.state );
+		Assert.DoesNotContain( 0, store.order_customer );
+
+		Tap( crepes[ 1 ].transform.position );
+		Elapse( plate2, true );
+		Assert.Equal( Data.StoreData.Crepe.eState.BURNT, plate2.state );
+		Drag( crepes[ 1 ].transform.position, field.GetTrash().transform.position - new Vector3( 0f, 0.15f ) );
+		Assert.Equal( Data.StoreData.Crepe.eState.NONE, plate2.state );
+
+		// A touch outside the field closes it; the waiting customer is back at its plate in the scene.
+		Tap( new Vector3( 2.5f, 2.5f ) );
+		Assert.Null( UI.GetField() );
+		Run( 1.5f, Dt );
+		Assert.True( field == null );
+		Character customer = Manager.GetSceneManager()._getCharacter( 1 );
+		Assert.True( customer.gameObject.activeSelf );
+		Assert.Equal( Character.State.CrepeBuy, customer.state );
+	}
+
+	/// <summary>Worker 1 cooking at plate 2, with strawberry crepes ready on the given plates.</summary>
+	void WorkerWithCrepes( params int[] plates )
+	{
+		store.visit_parttimer.Add( 1 );
+		data.worker[ 1 ].place = Data.ePlace.VISIT_AREA;
+		data.worker[ 1 ].state = ParttimeManager.eState.COOKING;
+		store.plates[ 1 ].use_chara = 1;
+		foreach( int p in plates )
+		{
+			store.plates[ p ].cook_crepe.state = Data.StoreData.Crepe.eState.COMPLETE;
+			store.plates[ p ].cook_crepe.food_type = Data.eFoodType.STRAWBERRY;
+		}
+	}
+
+	/// <summary>Steps until the worker carries a crepe toward plate 1's customer.</summary>
+	static FieldCooking.WorkerInfo CarryingToCustomer( FieldCooking field )
+	{
+		for( int i = 0; i < 200; ++i )
+		{
+			FieldCooking.WorkerInfo w = field.workers[ 0 ];
+			if( w.crepe_food != Data.eFoodType.NONE && w.dog.GetPurpose() == Target.Purpose.Plate_1 ) return w;
+			Host.Step( Dt );
+		}
+		throw new Exception( "the worker never carried a crepe to the customer" );
+	}
+
+	[Fact]
+	public void WorkerTakesCrepeFromPlateToCustomerAndGoesBackOnClose()
+	{
+		WorkerWithCrepes( 1 );
+		FieldCooking field = Open();
+		Assert.False( Manager.GetSceneManager()._getCharacter( Character.Type.Dog, 1 ).gameObject.activeSelf );
+		FieldCooking.WorkerInfo w = CarryingToCustomer( field );
+		Assert.Equal( 1, w.target_crepe );
+		Assert.Equal( Data.StoreData.Crepe.eState.NONE, store.plates[ 1 ].cook_crepe.state );
+		int coin = data.coin;
+		Run( 2f, Dt );
+		Assert.Equal( coin + Price.BuyCrepe( Data.eFoodType.STRAWBERRY ), data.coin );
+		Assert.DoesNotContain( 0, store.order_customer );
+		Assert.Equal( "WorkerPoint_1", w.dog.node.name );
+		Assert.Equal( ParttimeManager.eState.COOKING, data.worker[ 1 ].state );
+
+		UI.CloseField( true );
+		Character main = Manager.GetSceneManager()._getCharacter( Character.Type.Dog, 1 );
+		Assert.True( main.gameObject.activeSelf );
+		Assert.Equal( Character.State.Cooking, main.state );
+		Assert.Single( Array.FindAll( store.plates, p => p.use_chara == 1 ) );
+	}
+
+	/// <summary>
+	/// While the worker walks a crepe to customer 0, the player serves that customer: on arrival
+	/// the worker finds no one waiting for its food and, with no customer left, eats it.
+	/// </summary>
+	[Fact]
+	public void CustomerServedWhileWorkerWalkedLeavesTheWorkerItsCrepe()
+	{
+		store.order_customer.Remove( 1 );
+		store.plates[ 2 ].wait_chara = -1;
+		store.customers.RemoveAll( c => c.customer_id == 1 );
+		WorkerWithCrepes( 1, 2 );
+		FieldCooking field = Open();
+		FieldCooking.WorkerInfo w = CarryingToCustomer( field );
+		int coin = data.coin;
+		Drag( field.GetCrepes()[ 3 - w.target_crepe ].transform.position, field.GetCustomers()[ 0 ].position );
+		Assert.Equal( coin + Price.BuyCrepe( Data.eFoodType.STRAWBERRY ), data.coin );
+		Run( 2f, Dt );
+		Assert.Equal( coin + Price.BuyCrepe( Data.eFoodType.STRAWBERRY ), data.coin );
+		Assert.Equal( Character.State.CrepeEating, w.dog.state );
+	}
+}

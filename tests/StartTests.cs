@@ -1,0 +1,153 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs 1, 2 and 15: starting the wagon scene, time away, the back key.
+/// </summary>
+public class StartTests : GameTest
+{
+	public StartTests()
+	{
+		FreshProcess();
+		WagonScene.Register();
+	}
+
+	/// <summary>
+	/// Manager's statics back to their values at process start, as a new run of the game has them.
+	/// </summary>
+	static void FreshProcess()
+	{
+		Type t = typeof( Manager );
+		BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
+		t.GetField( "first_time", flags ).SetValue( null, true );
+		t.GetField( "diff_time", flags ).SetValue( null, 0 );
+		t.GetField( "instance", flags ).SetValue( null, null );
+		Manager.restart = false;
+	}
+
+	static Manager Start()
+	{
+		Host.LoadScene( WagonScene.Name );
+		return Manager.GetSceneManager();
+	}
+
+	/// <summary>The game starts again in a new process, on what was saved.</summary>
+	static Manager Restart()
+	{
+		Host.Reset();
+		FreshProcess();
+		WagonScene.Register();
+		return Start();
+	}
+
+	/// <summary>Worker 1 works at TOWN, sleepy: each catch-up tick counts its action down by one.</summary>
+	static Data.Worker SleepyWorkerInTown( Data data )
+	{
+		data.store_data[ (int)Data.AreaData.eArea.TOWN ].reg = 1;
+		data.store_data[ (int)Data.AreaData.eArea.TOWN ].visit_parttimer.Add( 1 );
+		Data.Worker w = data.worker[ 1 ];
+		w.place = Data.ePlace.VISIT_AREA;
+		w.state = ParttimeManager.eState.SLEEPY;
+		w.status[ 1 ] = 0;
+		w.turn_count = 1000;
+		data.SetMissionAchievement( Data.MissionData.CategoryType.Lifework, 2 );
+		return w;
+	}
+
+	static void PressBack()
+	{
+		Input.SetKey( KeyCode.Escape, true );
+		Host.Step( 0.05f );
+		Input.SetKey( KeyCode.Escape, false );
+		Host.Step( 0.05f );
+	}
+
+	[Fact]
+	public void First_start_on_an_empty_folder_makes_a_new_game_shows_the_main_dog_and_saves()
+	{
+		Manager m = Start();
+
+		Assert.True( Manager.IsRunning() );
+		Assert.Equal( Data.StartCoin, m.data.coin );
+		Assert.Equal( m.data.main_id, m.main_dog.id );
+		Assert.StartsWith( "main_", m.main_dog.name );
+		Assert.True( File.Exists( Path.Combine( dir, Data.SaveFile ) ) );
+		Assert.True( Manager.IsWagonAppearance() );
+		Assert.True( Sound.IsPlayBgm() );
+
+		Run( 6f );
+		Assert.False( Manager.IsWagonAppearance() );
+		Assert.Equal( 1, m.data.opening );
+		Assert.Equal( 6, m.data.running_time );
+	}
+
+	[Fact]
+	public void A_second_start_restores_what_the_first_saved()
+	{
+		Manager m = Start();
+		int furniture = UnityEngine.Object.FindObjectsOfType<Furniture>().Length;
+		m.data.SetCoinCount( 345 );
+		m.data.store_data[ 0 ].visit_parttimer.Add( 2 );
+		m.data.worker[ 2 ].place = Data.ePlace.VISIT_AREA;
+		m.data.store_data[ 0 ].color[ 1 ] = new Color( 0.2f, 0.4f, 0.6f );
+		Host.SendApplicationQuit();
+
+		m = Restart();
+		Assert.Equal( 345, m.data.coin );
+		Assert.Equal( 2, Assert.Single( m.dogs ).id );
+		Assert.Equal( furniture, UnityEngine.Object.FindObjectsOfType<Furniture>().Length );
+		Assert.Equal( new Color( 0.2f, 0.4f, 0.6f ), m.GetTerritory( Territory.Type.Wagon ).transform.Find( "Bg/Color_1" ).GetComponent<SpriteRenderer>().color );
+	}
+
+	[Fact]
+	public void A_save_an_hour_old_runs_300_catch_up_ticks_on_start()
+	{
+		Manager m = Start();
+		SleepyWorkerInTown( m.data );
+		m.data.system_time -= 3600 * TimeSpan.TicksPerSecond;
+		m.data.Save();
+
+		m = Restart();
+		Assert.Equal( 700, m.data.worker[ 1 ].turn_count );
+		Assert.False( Manager.IsRestart() );
+	}
+
+	[Theory]
+	[InlineData( 61, 0 )]
+	[InlineData( 700, 180 )]
+	public void Pause_and_resume_after_a_minute_reloads_the_scene( int away, int ticks )
+	{
+		Manager m = Start();
+		Data.Worker w = SleepyWorkerInTown( m.data );
+		Run( 1f );
+		int before = w.turn_count;
+
+		Host.SendApplicationPause( true );
+		m.data.system_time -= away * TimeSpan.TicksPerSecond;
+		Host.SendApplicationPause( false );
+
+		Manager reloaded = Manager.GetSceneManager();
+		Assert.NotSame( m, reloaded );
+		Assert.True( m == null );
+		Assert.Equal( before - ticks, reloaded.data.worker[ 1 ].turn_count );
+	}
+
+	[Fact]
+	public void On_android_the_back_key_turns_a_status_panel_back_then_quits()
+	{
+		Application.platform = RuntimePlatform.Android;
+		Start();
+		Run( 6f );
+		UI.ChgUIBottomContents( UIBottomContents.Type.Status );
+
+		PressBack();
+		Assert.Equal( UIBottomContents.Type.Controller, UI.CurrentUIBottomContents() );
+		Assert.True( Host.running );
+
+		PressBack();
+		Assert.False( Host.running );
+	}
+}
