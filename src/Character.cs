@@ -66,6 +66,8 @@ public class Character : Entity
 	/// <summary>The territory a carried character was lifted from.</summary>
 	private Territory carry_from;
 	private float eat_time;
+	/// <summary>The state a hidden character had (SetEnabled).</summary>
+	private State hidden_state = State.None;
 	private float cook_time;
 	private SpriteMaskInteraction mask = SpriteMaskInteraction.None;
 
@@ -281,7 +283,7 @@ public class Character : Entity
 	/// </summary>
 	private void CookTick()
 	{
-		if (Manager.IsRunning() && !Manager.IsWagonAppearance() && data.worker[id].state == ParttimeManager.eState.COOKING)
+		if (Manager.IsRunning() && !Manager.IsWagonAppearance() && !FurnitureController.IsMakeover() && data.worker[id].state == ParttimeManager.eState.COOKING)
 		{
 			cook_time += Time.deltaTime;
 			if (cook_time > 1f)
@@ -502,12 +504,22 @@ public class Character : Entity
 	/// </summary>
 	/// <summary>
 	/// Shows or hides the character. A hidden one is in no state, so it no longer counts as
-	/// current (Manager.IsCurrent); whoever shows it again gives it its state (FieldCooking.Close).
+	/// current (Manager.IsCurrent: the open cooking field's copy works instead); shown again it
+	/// takes up the state it had, unless it was given another meanwhile.
 	/// </summary>
 	public void SetEnabled(bool enabled)
 	{
-		if (!enabled)
+		if (enabled)
 		{
+			if (state == State.None)
+			{
+				state = hidden_state;
+			}
+			hidden_state = State.None;
+		}
+		else if (state != State.None)
+		{
+			hidden_state = state;
 			state = State.None;
 		}
 		gameObject.SetActive(enabled);

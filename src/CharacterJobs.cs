@@ -38,7 +38,8 @@ public class CharacterJobs : Character
 
 	/// <summary>
 	/// It stands in the area of its territory's id: a newcomer walks in through AreaAdd_n, which
-	/// has the id of its area Area_n (listed before it in the field's territories).
+	/// has the id of its area Area_n (listed before it in the prefab's territories; the sort by id
+	/// keeps that order for so few).
 	/// </summary>
 	public void SetArea()
 	{

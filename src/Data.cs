@@ -685,9 +685,27 @@ public class Data : MonoBehaviour
 	}
 
 	// ---- Workers ----
+	/// <summary>
+	/// A worker's holiday starts on GO_VILLA and ends when it leaves GO_VILLA/VILLA; an open jobs
+	/// field shows it (FieldJobs.NotifyStartHoliday / NotifyFinishedHoliday).
+	/// </summary>
 	public void SetState(int chara_id, ParttimeManager.eState state)
 	{
+		bool holiday = IsHoliday(worker[chara_id].state);
 		worker[chara_id].state = state;
+		if (holiday != IsHoliday(state) && UI.IsOpenJobsField()) {
+			FieldJobs jobs = (FieldJobs)UI.GetField();
+			if (holiday) {
+				jobs.NotifyFinishedHoliday(chara_id);
+			} else {
+				jobs.NotifyStartHoliday(chara_id);
+			}
+		}
+	}
+
+	private static bool IsHoliday(ParttimeManager.eState state)
+	{
+		return state == ParttimeManager.eState.GO_VILLA || state == ParttimeManager.eState.VILLA;
 	}
 
 	public void SetWorkPlace(int chara_id, ePlace place)

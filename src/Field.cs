@@ -55,19 +55,38 @@ public class Field : Manager
 		FieldUpdate();
 	}
 
-	/// <summary>Hides Manager's: the scene's Manager saves and measures the time away.</summary>
+	/// <summary>
+	/// Hides Manager's: the scene's Manager saves and measures the time away. A jobs field's
+	/// workers are saved as no longer preparing, as its Close would: the scene may reload or end
+	/// without it.
+	/// </summary>
 	private void OnApplicationPause(bool pauseStatus)
 	{
+		if (pauseStatus)
+		{
+			ClearPreparing();
+		}
 	}
 
-	/// <summary>Hides Manager's: the scene's Manager saves on quit.</summary>
+	/// <summary>Hides Manager's: the scene's Manager saves on quit. A jobs field's workers as on pause.</summary>
 	private void OnApplicationQuit()
 	{
+		ClearPreparing();
+	}
+
+	private void ClearPreparing()
+	{
+		FieldJobs jobs = this as FieldJobs;
+		if (jobs != null)
+		{
+			jobs.ClearAllPreparing();
+			data.Save();
+		}
 	}
 
 	/// <summary>
 	/// Sets the field up on the scene's Manager m: its territories, its own copy of the main dog,
-	/// Post(), then the open animation; CompletedOpen(true) once it has played.
+	/// the open animation, Post(); CompletedOpen(true) once the animation has played.
 	/// </summary>
 	public virtual void Init(Manager m)
 	{
@@ -86,14 +105,14 @@ public class Field : Manager
 		main_dog.SetGraphics();
 
 		state = State.Open;
-		Post();
-		StartCoroutine(Open());
-	}
-
-	private IEnumerator Open()
-	{
 		Animation anim = GetComponent<Animation>();
 		Utils.Play(anim, OpenAnim, frame_speed, 0f);
+		Post();
+		StartCoroutine(Opening(anim));
+	}
+
+	private IEnumerator Opening(Animation anim)
+	{
 		while (anim.isPlaying)
 		{
 			yield return null;

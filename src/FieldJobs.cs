@@ -834,6 +834,14 @@ public class FieldJobs : Field {
             }
         }
         data.Save();
+        SetOriginal();
+        SetNewDog(main_dog, prev_worker);
+        SetNewDog(dogs.Find(a => a.id == prev_worker), prev_main);
+        SetNewDog(m.main_dog, prev_worker);
+        Character scene_dog = m._getCharacter(Character.Type.Dog, prev_worker);
+        if (scene_dog != null) {
+            SetNewDog(scene_dog, prev_main);
+        }
     }
 
 

@@ -48,7 +48,6 @@ public class FieldJobsPlus : Field
 			c.AddClothesTops(clothes.tops);
 			c.AddClothesBottoms(clothes.bottoms);
 			c.SetTerritory(territory);
-			c.prev = territory;
 			Utils.SetPosition(c.transform, FirstSlot + new Vector2(SlotStep.x * (i % SlotsPerRow), SlotStep.y * (i / SlotsPerRow)));
 			c.CorrectZPos();
 			c.FieldCookingMask();

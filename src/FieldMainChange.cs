@@ -52,13 +52,19 @@ public class FieldMainChange : Field
 		cancel_button.GetComponent<TouchEvent>().ClickUp.AddListener(() => Close(false));
 	}
 
-	/// <summary>The worker becomes the lead dog; the former lead takes its place in its area.</summary>
+	/// <summary>
+	/// The worker becomes the lead dog, which has no part-timer state and no plate; the former
+	/// lead takes its place in its area.
+	/// </summary>
 	private void Choose(int worker_id)
 	{
 		int prev_main = data.main_id;
 		Data.AreaData.eArea prev_area = ParttimeManager.GetWorkerArea(worker_id);
+		data.SetState(worker_id, ParttimeManager.eState.NONE);
 		data.main_id = worker_id;
 		jobs.SetNewMainDog(prev_area, prev_main, worker_id);
+		ParttimeManager.ComparisonVisitAndKitchen();
+		data.Save();
 		Close(false);
 	}
 

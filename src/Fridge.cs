@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// The cooking field's fridge of five dishes, shown for the current store.
@@ -18,7 +17,7 @@ public static class Fridge
 	/// </summary>
 	public static void UpdateFlow(int chara_id, List<int> ids, List<Data.eFoodType> types)
 	{
-		Show(ids);
+		UI.UpdateFridge();
 	}
 
 	/// <summary>
@@ -26,24 +25,6 @@ public static class Fridge
 	/// </summary>
 	public static void UpdateStock(int chara_id, List<int> ids, List<Data.eFoodType> types)
 	{
-		Show(ids);
-	}
-
-	/// <summary>
-	/// Redraws the slots ids from the current store's fridge: its food, hidden when empty.
-	/// </summary>
-	private static void Show(List<int> ids)
-	{
-		Data data = Data.Init();
-		foreach (int id in ids)
-		{
-			if (id < dishes.Length && dishes[id] != null)
-			{
-				Data.StoreData.Dish dish = data.store_data[(int)data.main_area].fridge.dishes[id];
-				dishes[id].type = dish.type;
-				dishes[id].GetComponent<SpriteRenderer>().sprite = SpriteCommon.GetFoodUI(dish.type);
-				dishes[id].gameObject.SetActive(dish.count > 0);
-			}
-		}
+		UI.UpdateFridge();
 	}
 }

@@ -17,10 +17,9 @@ public static class UI
 	private static UIBottomContents.Type bottom_type = UIBottomContents.Type.Controller;
 	private static FurnitureController furniture_controller;
 	private static Field field;
-	/// <summary>The cooking field's fridge foods, one per fridge dish.</summary>
-	private static Food[] foods;
 	/// <summary>The drop area shown outlined while a food or crepe is carried over it.</summary>
 	private static SpriteRenderer fit_in;
+	private static Material fit_in_material;
 	/// <summary>The field each work button opens, by UIBottomContents.WorkType.</summary>
 	private static readonly string[] WorkFieldPath = { "Prefab/Field/FieldCooking" };
 	/// <summary>The field each controller button opens, by UIBottomContents.ControllerType.</summary>
@@ -149,7 +148,6 @@ public static class UI
 			AdManager.LoadInterstitial();
 			Field f = field;
 			field = null;
-			foods = null;
 			Fridge.dishes = new Food[0];
 			fit_in = null;
 			f.Close(immediate);
@@ -216,7 +214,8 @@ public static class UI
 	/// <summary>
 	/// Each crepe of the field's wagon is set up (Cooking mode) with the customer spots and the
 	/// trash; each fridge dish gets its food ("Fridge/Food_n"), told the plates, the fridge, the
-	/// status area ("Status") and the trash; the price board's press goes to the field.
+	/// status area ("Status") and the trash; the trash's animation end and the price board's press
+	/// go to the field.
 	/// </summary>
 	private static void InitCooking(FieldCooking f)
 	{
@@ -232,7 +231,7 @@ public static class UI
 		Transform fridge = f.transform.Find("Fridge");
 		RectTransform status = f.transform.Find("Status").GetComponent<RectTransform>();
 		List<Data.StoreData.Dish> dishes = f.data.store_data[(int)f.data.main_area].fridge.dishes;
-		foods = new Food[dishes.Count];
+		Food[] foods = new Food[dishes.Count];
 		for (int j = 0; j < dishes.Count; ++j)
 		{
 			Food food = fridge.Find("Food_" + (j + 1)).GetComponent<Food>();
@@ -249,6 +248,7 @@ public static class UI
 		Fridge.dishes = foods;
 		UpdateFridge();
 
+		f.GetTrash().end_anim = f._endTrashAnim;
 		f.GetTerritory(Territory.Type.Frame).transform.Find("PriceBoard").GetComponent<TouchEvent>().ClickUp.AddListener(() =>
 		{
 			f.PushedPriceBoard();
@@ -256,21 +256,18 @@ public static class UI
 	}
 
 	/// <summary>
-	/// Shows the open cooking field's fridge as the store's dishes hold it: a food per dish with
-	/// stock, its sprite and count ("count").
+	/// Shows the fridge on show (Fridge.dishes) as the store's dishes hold it: a food per dish
+	/// with stock, its sprite and count ("count"). An emptied dish's food hides keeping its type
+	/// (a food just dropped on a crepe still tops it with that type).
 	/// </summary>
 	public static void UpdateFridge()
 	{
-		if (foods == null)
-		{
-			return;
-		}
-		Data data = field != null ? field.data : Manager.GetSceneManager().data;
+		Data data = Data.Init();
 		List<Data.StoreData.Dish> dishes = data.store_data[(int)data.main_area].fridge.dishes;
-		for (int j = 0; j < foods.Length; ++j)
+		for (int j = 0; j < Fridge.dishes.Length; ++j)
 		{
-			Food food = foods[j];
-			if (food.type != dishes[j].type)
+			Food food = Fridge.dishes[j];
+			if (dishes[j].count > 0 && food.type != dishes[j].type)
 			{
 				food.type = dishes[j].type;
 				food.GetComponent<SpriteRenderer>().sprite = SpriteCommon.GetFoodUI(food.type);
@@ -289,11 +286,12 @@ public static class UI
 		}
 		if (fit_in != null)
 		{
-			MaterialData.SetMaterial(MaterialData.Type.UI, fit_in);
+			fit_in.sharedMaterial = fit_in_material;
 		}
 		fit_in = sr;
 		if (fit_in != null)
 		{
+			fit_in_material = fit_in.sharedMaterial;
 			MaterialData.SetMaterial(MaterialData.Type.UIOutline, fit_in);
 		}
 	}

@@ -36,6 +36,7 @@ public class UIBottomContents : MonoBehaviour
 		this.m = m;
 		InitMission();
 		InitController();
+		InitWork();
 	}
 
 	/// <summary>
@@ -56,6 +57,29 @@ public class UIBottomContents : MonoBehaviour
 					UI.OpenControllerField(t);
 				} else {
 					UI.CancelControllerButton(t);
+				}
+			});
+		}
+	}
+
+	/// <summary>
+	/// Each work button ("Controller/Work/(WorkType)") opens its field; pressed while a field is
+	/// open, it cancels that field.
+	/// </summary>
+	private void InitWork()
+	{
+		foreach (WorkType type in Enum.GetValues(typeof(WorkType))) {
+			if (type == WorkType.None) {
+				continue;
+			}
+			WorkType t = type;
+			ButtonObject button = transform.Find("Controller/Work/" + t).GetComponent<ButtonObject>();
+			button.Init();
+			button.GetComponent<TouchEvent>().ClickUp.AddListener(() => {
+				if (UI.GetField() == null) {
+					UI.OpenWorkField(t);
+				} else {
+					UI.CancelWorkButton(t);
 				}
 			});
 		}

@@ -101,8 +101,13 @@ public class CookingTests : GameTest
 		Tap( crepes[ 1 ].transform.position );
 		Elapse( plate2, true );
 		Assert.Equal( Data.StoreData.Crepe.eState.BURNT, plate2.state );
+		// The trash jumps again and again while a crepe is burnt, and swallows it.
+		Animation trash = field.GetTrash().GetComponent<Animation>();
+		Run( 1f, Dt );
+		Assert.True( trash.IsPlaying( "TrashJump" ) );
 		Drag( crepes[ 1 ].transform.position, field.GetTrash().transform.position - new Vector3( 0f, 0.15f ) );
 		Assert.Equal( Data.StoreData.Crepe.eState.NONE, plate2.state );
+		Assert.True( trash.IsPlaying( "TrashGrowing" ) );
 
 		// A touch outside the field closes it; the waiting customer is back at its plate in the scene.
 		Tap( new Vector3( 2.5f, 2.5f ) );

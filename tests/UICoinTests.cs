@@ -1,8 +1,27 @@
+using System;
 using UnityEngine;
 using Xunit;
 
+/// <summary>
+/// Job 13: the coin counter, its payment popups and the total-coins popup.
+/// </summary>
 public class UICoinTests : GameTest
 {
+	/// <summary>The coin counter of the wagon scene, past the wagon's first appearance.</summary>
+	static UICoin WagonCoin()
+	{
+		WagonScene.Register();
+		Host.LoadScene( WagonScene.Name );
+		Run( 6f );
+		return UI.GetUICoin();
+	}
+
+	static Transform Child( Transform parent, string name )
+	{
+		foreach( Transform c in parent ) if( c.name == name ) return c;
+		return null;
+	}
+
 	[Fact]
 	public void Counter_steps_toward_a_new_total_frame_by_frame()
 	{
@@ -19,5 +38,50 @@ public class UICoinTests : GameTest
 		Run( 3f );
 		Assert.Equal( 350, ui.coin );
 		Assert.Equal( "350", text.text );
+	}
+
+	[Fact]
+	public void Payments_of_other_stores_queue_and_pay_in_order()
+	{
+		UICoin ui = WagonCoin();
+		int coin = ui.coin;
+		UI.SetPayment( Data.AreaData.eArea.TOWN, 30 );
+		UI.SetPayment( Data.AreaData.eArea.HARBOR, 250 );
+		Transform payment = ui.transform.Find( "payment" );
+		CustomText text = payment.Find( "text" ).GetComponent<CustomText>();
+		SpriteRenderer area = payment.Find( "mark" ).GetComponent<SpriteRenderer>();
+		Assert.Equal( "+30", text.text );
+		Assert.Same( SpriteCommon.GetAreaIcon( Data.AreaData.eArea.TOWN ), area.sprite );
+
+		Run( 0.5f );
+		Assert.Equal( coin + 30, ui.reserved_coin );
+		Assert.Equal( "+30", text.text );
+		Run( 2.5f );
+		Assert.Equal( "+250", text.text );
+		Assert.Same( SpriteCommon.GetAreaIcon( Data.AreaData.eArea.HARBOR ), area.sprite );
+		Run( 3f );
+		Assert.Equal( coin + 280, ui.reserved_coin );
+		Assert.Equal( coin + 280, ui.coin );
+	}
+
+	[Fact]
+	public void A_tap_on_the_counter_toggles_the_total_coins_popup()
+	{
+		UICoin ui = WagonCoin();
+		Data.Init().total_coin = 1234;
+		Vector3 at = Camera.main.WorldToScreenPoint( ui.transform.position );
+		Input.SetMouse( at, true );
+		Host.Step( 0.05f );
+		Input.SetMouse( at, false );
+		Host.Step( 0.05f );
+		Transform total = Child( ui.transform, "Total" );
+		Assert.Equal( "1234", total.Find( "text" ).GetComponent<CustomText>().text );
+
+		Input.SetMouse( at, true );
+		Host.Step( 0.05f );
+		Input.SetMouse( at, false );
+		Host.Step( 0.05f );
+		Assert.True( total == null );
+		Assert.Null( Child( ui.transform, "Total" ) );
 	}
 }
