@@ -4,8 +4,8 @@
 public static class Boot
 {
 	/// <summary>
-	/// The banner ad is the only exterior object, shown unless ads are bought off; the ad
-	/// stand-in shows no banner, so there is nothing to build.
+	/// The objects kept outside the scenes: the plugin's banner ad unless ads are removed. The ad
+	/// stand-in has no banner, so nothing is built.
 	/// </summary>
 	public static void InitExteriorObj(bool no_ads)
 	{

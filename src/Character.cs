@@ -56,8 +56,6 @@ public class Character : Entity
 	public TouchEvent touch;
 	/// <summary>Seconds until the character leaves; -1 for never.</summary>
 	public float expire_time = -1f;
-	/// <summary>True for a character shown in a UI panel rather than in a scene.</summary>
-	public bool is_ui;
 	protected Manager m;
 	private Speech speech;
 	private float speech_time;
@@ -116,7 +114,6 @@ public class Character : Entity
 		this.data = m.data;
 		this.type = type;
 		this.id = id;
-		this.is_ui = is_ui;
 		AddClothesHead(head);
 		AddClothesTops(tops);
 		AddClothesBottoms(bottoms);
@@ -195,7 +192,8 @@ public class Character : Entity
 	}
 
 	/// <summary>
-	/// Hands the arrival on to whoever waits for it: the open field this character belongs to.
+	/// Hands the arrival on to whoever waits for it: the cooking field's handlers, a carried jobs
+	/// worker's area, the customer flow, or a part-timer's job.
 	/// </summary>
 	private void Arrived()
 	{
@@ -230,6 +228,7 @@ public class Character : Entity
 		}
 		else if (m is Field)
 		{
+			// Other fields' characters: nothing waits for their arrival.
 		}
 		else if (customer_id != -1)
 		{
@@ -498,10 +497,6 @@ public class Character : Entity
 		}
 	}
 
-	/// <summary>
-	/// Shows (and lets it walk and be touched) or hides the character; a hidden one is only
-	/// moved by the part-timer ticks.
-	/// </summary>
 	/// <summary>
 	/// Shows or hides the character. A hidden one is in no state, so it no longer counts as
 	/// current (Manager.IsCurrent: the open cooking field's copy works instead); shown again it
@@ -823,12 +818,12 @@ public class Character : Entity
 	}
 
 	/// <summary>
-	/// Dropped: into the territory it fits in (the manager's default where none), then the
-	/// jobs field or the one registered with RegistCarryEnd is told.
+	/// Dropped: into the territory it fits in (its safety territory, else the manager's default,
+	/// where none), then the jobs field or the one registered with RegistCarryEnd is told.
 	/// </summary>
 	private void CarryEnd()
 	{
-		Territory drop = m.GetDefaultTerritory();
+		Territory drop = safety_territory != null ? safety_territory : m.GetDefaultTerritory();
 		foreach (Territory t in m.territories)
 		{
 			if (t.type != Territory.Type.Carry && t != m.GetDefaultTerritory() && t.IsAvailable(this, Corner()))

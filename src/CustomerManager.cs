@@ -26,12 +26,11 @@ public class CustomerManager : MonoBehaviour
 	private const int PURCHASE_STEP = 3;
 
 	private static CustomerManager instance;
-	private Manager m;
 	private Data data;
 	private float update_count = 0;
 
 	/// <summary>
-	/// Builds the singleton on first call; later calls only swap the Manager.
+	/// Builds the singleton on first call.
 	/// </summary>
 	public static CustomerManager Init(Manager m)
 	{
@@ -42,7 +41,6 @@ public class CustomerManager : MonoBehaviour
 			instance.data = GameObject.Find("Data").GetComponent<Data>();
 			DontDestroyOnLoad(obj);
 		}
-		instance.m = m;
 		return instance;
 	}
 

@@ -145,7 +145,7 @@ public class Data : MonoBehaviour
 	{
 		/// <summary>
 		/// The mission list's ten categories, in list order (AttractCustomers is index 0, which
-		/// UIMission relies on). The last four no code names.
+		/// UIMission relies on); Category_7..Category_10 are named by their place in the list.
 		/// </summary>
 		public enum CategoryType
 		{
@@ -171,8 +171,8 @@ public class Data : MonoBehaviour
 		}
 
 		/// <summary>
-		/// Items per category, by (int)CategoryType; read from the gaps between UIMission's
-		/// CategoryY (a title and 0.155 per item); the last category's count is not given there.
+		/// Items per category, by (int)CategoryType, as UIMission's CategoryY spaces the categories
+		/// (a title and 0.155 per item).
 		/// </summary>
 		public static readonly int[] ItemMax = { 1, 3, 1, 3, 4, 4, 2, 2, 2, 2 };
 
@@ -391,7 +391,7 @@ public class Data : MonoBehaviour
 	public ePlace main_place;
 	public eLang lang;
 	public int opening;
-	/// <summary>Ads removed (Boot hides the ad objects).</summary>
+	/// <summary>Ads removed (SetRestrict, from purchase[0]).</summary>
 	public bool no_ads;
 	/// <summary>In-app purchases; purchase[0] == 1: ads removed.</summary>
 	public int[] purchase = new int[1];

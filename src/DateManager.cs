@@ -1,12 +1,10 @@
 /// <summary>
-/// Holds the scene manager for date-based events.
+/// Date-based events.
 /// </summary>
 public static class DateManager
 {
-	private static Manager m;
-
+	/// <summary>The game has no date-based event, so nothing is set up.</summary>
 	public static void Init(Manager m)
 	{
-		DateManager.m = m;
 	}
 }

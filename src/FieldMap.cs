@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -7,25 +6,29 @@ using UnityEngine;
 public class FieldMap : Field
 {
 	/// <summary>The prompt asking to move to (or buy) the next area.</summary>
-	public class AreaPrompt
+	public class AreaPrompt : MonoBehaviour
 	{
 		public GameObject price_obj;
 	}
 
 	/// <summary>The popup about an area still in development.</summary>
-	public class DevelopmentInfo
+	public class DevelopmentInfo : MonoBehaviour
 	{
+		/// <summary>Closes the popup; its owner drops its reference.</summary>
 		public void Remove()
 		{
-			throw new NotImplementedException();
+			Destroy(gameObject);
 		}
 	}
 
+	/// <summary>The open popups; null while closed.</summary>
 	public AreaPrompt area_prompt;
 	public DevelopmentInfo development_info;
 
+	/// <summary>The player stays in this area: the prompt closes.</summary>
 	public void CancelNextArea()
 	{
-		throw new NotImplementedException();
+		Destroy(area_prompt.gameObject);
+		area_prompt = null;
 	}
 }

@@ -5,16 +5,17 @@ using UnityEngine;
 /// </summary>
 public class FieldShop : Field
 {
-	public class Sales
+	public class Sales : MonoBehaviour
 	{
 		public GameObject cancel;
 	}
 
-	public class ExpressVideo
+	public class ExpressVideo : MonoBehaviour
 	{
 		public GameObject close;
 	}
 
+	/// <summary>The open popups; null while closed.</summary>
 	public Sales sales;
 	public ExpressVideo express_video;
 }

@@ -5,7 +5,8 @@ using UnityEngine;
 /// </summary>
 public class FurnitureController : MonoBehaviour
 {
-	private static FurnitureController instance;
+	/// <summary>The live controller, or null.</summary>
+	public static FurnitureController instance { get; private set; }
 
 	void Awake()
 	{

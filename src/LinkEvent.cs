@@ -4,7 +4,7 @@
 public static class LinkEvent
 {
 	/// <summary>
-	/// No link reaches the game outside the device, so there is nothing to handle.
+	/// Off the device no link reaches the game, so there is nothing to handle.
 	/// </summary>
 	public static void Init(Data data)
 	{

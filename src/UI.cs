@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -15,7 +14,6 @@ public static class UI
 	private static UICoin ui_coin;
 	private static UIBottomContents bottom_contents;
 	private static UIBottomContents.Type bottom_type = UIBottomContents.Type.Controller;
-	private static FurnitureController furniture_controller;
 	private static Field field;
 	/// <summary>The drop area shown outlined while a food or crepe is carried over it.</summary>
 	private static SpriteRenderer fit_in;
@@ -71,7 +69,7 @@ public static class UI
 	/// <summary>The furniture controller that replaces the bar during a makeover.</summary>
 	public static FurnitureController GetBottomContents()
 	{
-		return furniture_controller;
+		return FurnitureController.instance;
 	}
 
 	public static UIBottomContents.Type CurrentUIBottomContents()
@@ -182,19 +180,26 @@ public static class UI
 		ui_coin.SetPayment(area, coin);
 	}
 
+	/// <summary>The shop's sales popup closes.</summary>
 	public static void PushedCancelSales(ButtonObject b)
 	{
-		throw new NotImplementedException();
+		FieldShop shop = (FieldShop)field;
+		Object.Destroy(shop.sales.gameObject);
+		shop.sales = null;
 	}
 
+	/// <summary>The shop's express delivery video popup closes.</summary>
 	public static void PushedCloseDeliveryVideo(ButtonObject b)
 	{
-		throw new NotImplementedException();
+		FieldShop shop = (FieldShop)field;
+		Object.Destroy(shop.express_video.gameObject);
+		shop.express_video = null;
 	}
 
+	/// <summary>The makeover ends: its controller is removed, which ends FurnitureController.IsMakeover.</summary>
 	public static void PushedMakeoverFinished(ButtonObject b)
 	{
-		throw new NotImplementedException();
+		Object.Destroy(FurnitureController.instance.gameObject);
 	}
 
 	/// <summary>

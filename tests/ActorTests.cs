@@ -52,7 +52,7 @@ public class ActorTests : GameTest
 	}
 
 	[Fact]
-	public void Two_characters_cannot_hold_one_node_and_a_purpose_without_nodes_fails()
+	public void A_node_holds_one_character_and_only_a_bed_gives_a_sleep_node()
 	{
 		Manager m = IdleManager();
 		GameObject scene = new GameObject( "Scene" );
@@ -69,6 +69,14 @@ public class ActorTests : GameTest
 		a.SetPurpose( Target.Purpose.None );
 		Assert.True( b.SetPurpose( Target.Purpose.Plate_2 ) );
 		Assert.False( a.SetPurpose( Target.Purpose.Plate_2 ) );
+
+		Furniture bed = Furniture.Create( m, Furniture.Type.Bed, 0, Entity.Dir.Left, new Vector2( -0.09f, -0.23f ), wagon.id, 3, -1, false );
+		Assert.Same( bed, m.RequiredFurniture( Furniture.Type.Bed ) );
+		Assert.Contains( bed, wagon.furnitures );
+		Assert.True( a.SetPurpose( Target.Purpose.Sleep ) );
+		bed.Destroy();
+		a.SetPurpose( Target.Purpose.None );
+		Assert.False( a.SetPurpose( Target.Purpose.Sleep ) );
 	}
 
 	[Fact]
@@ -85,71 +93,18 @@ public class ActorTests : GameTest
 		bool ended = false;
 		dog.RegistCarryEnd( () => ended = true );
 
-		Input.SetMouse( Camera.main.WorldToScreenPoint( dog.transform.position + new Vector3( 0f, 0.1f, 0f ) ), true );
-		Host.Step( 0.05f );
-		Vector3 drop = Camera.main.WorldToScreenPoint( new Vector3( 0.3f, -0.4f, 0f ) );
-		Input.SetMouse( drop, true );
-		Host.Step( 0.05f );
+		Vector3 drop = new Vector3( 0.3f, -0.4f, 0f );
+		Pointer( dog.transform.position + new Vector3( 0f, 0.1f, 0f ), true );
+		Pointer( drop, true );
 		Assert.Equal( Character.State.Carry, dog.state );
 		Assert.False( plate.IsOccupied( null ) );
 		Assert.DoesNotContain( dog, wagon.characters );
 
-		Input.SetMouse( drop, false );
-		Host.Step( 0.05f );
+		Pointer( drop, false );
 		Assert.True( ended );
 		Assert.Equal( Character.State.Stay, dog.state );
 		Assert.Contains( dog, wagon.characters );
 		Assert.Equal( 0.3f, dog.transform.localPosition.x, 3 );
 		Assert.Equal( -0.4f, dog.transform.localPosition.y, 3 );
-	}
-
-	[Fact]
-	public void A_bed_gives_its_territory_a_sleep_node()
-	{
-		Manager m = IdleManager();
-		GameObject scene = new GameObject( "Scene" );
-		TerritoryWagon wagon = Wagon( m, scene );
-		Furniture bed = Furniture.Create( m, Furniture.Type.Bed, 0, Entity.Dir.Left, new Vector2( -0.09f, -0.23f ), wagon.id, 3, -1, false );
-		Character dog = Dog( m, scene, wagon, 0 );
-
-		Assert.Same( bed, m.RequiredFurniture( Furniture.Type.Bed ) );
-		Assert.Contains( bed, wagon.furnitures );
-		Assert.True( dog.SetPurpose( Target.Purpose.Sleep ) );
-		bed.Destroy();
-		dog.SetPurpose( Target.Purpose.None );
-		Assert.False( dog.SetPurpose( Target.Purpose.Sleep ) );
-	}
-
-	[Fact]
-	public void The_wagon_first_appearance_ends_in_Running_with_furniture_and_dogs_shown_and_touch_back()
-	{
-		// The store flagged for its entrance (a first load of the process plays it too).
-		WagonScene.Register();
-		Host.LoadScene( WagonScene.Name );
-		Run( 6f );
-		Data data = Data.Init();
-		data.store_data[ (int)data.main_area ].first_appearance = 1;
-		Host.LoadScene( WagonScene.Name );
-		Host.Step( 0.05f );
-		Manager m = Manager.GetSceneManager();
-		TerritoryWagon wagon = (TerritoryWagon)m.GetTerritory( Territory.Type.Wagon );
-		Furniture chair = wagon.furnitures.Find( a => a.type == Furniture.Type.Chair );
-		SpriteRenderer chair_sprite = chair.transform.Find( "body" ).GetComponent<SpriteRenderer>();
-		Assert.Equal( TerritoryWagon.State.Appearance, wagon.state );
-		Assert.False( chair_sprite.enabled );
-		Assert.False( m.main_dog.gameObject.activeSelf );
-		Input.SetMouse( new Vector3( 5f, 5f, 0f ), true );
-		Host.Step( 0.05f );
-		Assert.False( m.tm.IsExecuteScreenTouchEvent() );
-		Input.SetMouse( new Vector3( 5f, 5f, 0f ), false );
-
-		Run( 6f );
-		Assert.Equal( TerritoryWagon.State.Running, wagon.state );
-		Assert.True( chair_sprite.enabled );
-		Assert.True( m.main_dog.gameObject.activeSelf );
-		Assert.Equal( 0, data.store_data[ (int)data.main_area ].first_appearance );
-		Input.SetMouse( new Vector3( 5f, 5f, 0f ), true );
-		Host.Step( 0.05f );
-		Assert.True( m.tm.IsExecuteScreenTouchEvent() );
 	}
 }

@@ -7,24 +7,13 @@ using Xunit;
 /// </summary>
 public class AdTests : GameTest
 {
-	const float Dt = 0.05f;
-
-	/// <summary>The wagon scene of a new game, past the wagon's first appearance.</summary>
-	static Manager Wagon()
-	{
-		WagonScene.Register();
-		Host.LoadScene( WagonScene.Name );
-		Run( 6f, Dt );
-		return Manager.GetSceneManager();
-	}
-
 	/// <summary>The cooking field opened from the bottom bar, then a touch outside it closes it.</summary>
 	static void OpenAndCloseField()
 	{
 		UI.OpenWorkField( UIBottomContents.WorkType.Cooking );
-		Run( 1.5f, Dt );
+		Run( 1.5f );
 		UI.CancelWorkButton( UIBottomContents.WorkType.Cooking );
-		Run( 1.5f, Dt );
+		Run( 1.5f );
 	}
 
 	/// <summary>The speech sprite the announcement's dog shows.</summary>
@@ -33,44 +22,36 @@ public class AdTests : GameTest
 		return ads.main_dog.GetComponentInChildren<Speech>().transform.Find( "text" ).GetComponent<SpriteRenderer>().sprite.name;
 	}
 
-	static void Tap( Vector3 world )
-	{
-		Input.SetMouse( Camera.main.WorldToScreenPoint( world ), true );
-		Host.Step( Dt );
-		Input.SetMouse( Camera.main.WorldToScreenPoint( world ), false );
-		Host.Step( Dt );
-	}
-
 	[Fact]
 	public void After_five_field_closes_and_180_s_an_interstitial_shows_pays_and_closes_the_field()
 	{
-		Manager m = Wagon();
+		Manager m = StartWagon();
 		m.ad.interstitial.timer = (ulong)DateTime.Now.Ticks;
 		for( int i = 0; i < 5; ++i ) OpenAndCloseField();
 		Assert.True( m.data.interstitial_flag );
 
 		Field field = UI.OpenWorkField( UIBottomContents.WorkType.Cooking );
-		Run( 1.5f, Dt );
+		Run( 1.5f );
 		int coin = m.data.coin;
 		UI.CancelWorkButton( UIBottomContents.WorkType.Cooking );
 		Assert.Same( field, UI.GetField() );
 		Assert.False( Manager.IsRunning() );
 		FieldAds ads = FieldAds.instance;
 		Assert.True( ads != null );
-		Run( 2.5f, Dt );
+		Run( 2.5f );
 		Assert.Equal( "SEE_YOU2_JA", Said( ads ) );
 		Assert.Equal( coin, m.data.coin );
 
-		Run( 0.8f, Dt );
+		Run( 0.8f );
 		Assert.Equal( coin + 10, m.data.coin );
 		Assert.Equal( 0, m.data.interstitial_count );
 		Assert.False( m.data.interstitial_flag );
 		Assert.Equal( "THANK_YOU", Said( ads ) );
 		Assert.Equal( Item.Type.Bouquet, ads.main_dog.items[ ads.main_dog.items.Count - 1 ].type );
-		Run( 1f, Dt );
+		Run( 1f );
 		Assert.Equal( coin + 10, UI.GetUICoin().reserved_coin );
 
-		Run( 3f, Dt );
+		Run( 3f );
 		Assert.Null( UI.GetField() );
 		Assert.True( field == null );
 		Assert.True( ads == null );
@@ -108,17 +89,17 @@ public class AdTests : GameTest
 	[Fact]
 	public void An_interstitial_that_fails_to_show_says_goodbye_and_the_game_goes_on_with_the_field_open()
 	{
-		Manager m = Wagon();
+		Manager m = StartWagon();
 		Field field = UI.OpenWorkField( UIBottomContents.WorkType.Cooking );
-		Run( 1.5f, Dt );
+		Run( 1.5f );
 		m.data.InterstitialFlag( true );
 		WebMediator.fail = true;
 		int coin = m.data.coin;
 		UI.CancelWorkButton( UIBottomContents.WorkType.Cooking );
 		FieldAds ads = FieldAds.instance;
-		Run( 3.3f, Dt );
+		Run( 3.3f );
 		Assert.Equal( "SEE_YOU", Said( ads ) );
-		Run( 2f, Dt );
+		Run( 2f );
 		Assert.True( ads == null );
 		Assert.Same( field, UI.GetField() );
 		Assert.True( Manager.IsRunning() );
@@ -163,7 +144,7 @@ public class AdTests : GameTest
 	static Furniture PresentBox( Manager m )
 	{
 		m.data.running_time = Data.PresentInterval - 1;
-		Run( 1f, Dt );
+		Run( 1f );
 		Assert.True( m.HasPresentBox() );
 		return Array.Find( m.GetComponentsInChildren<Furniture>(), f => f.name == "PresentBox" );
 	}
@@ -171,7 +152,7 @@ public class AdTests : GameTest
 	[Fact]
 	public void A_tapped_present_box_prompts_cancel_resumes_and_ok_plays_the_video_and_pays()
 	{
-		Manager m = Wagon();
+		Manager m = StartWagon();
 		m.data.store_data[ (int)Data.AreaData.eArea.TOWN ].reg = 1;
 		int coin = m.data.coin;
 
@@ -189,11 +170,11 @@ public class AdTests : GameTest
 		Tap( Camera.main.transform.Find( "UICoinPresent/ok" ).position );
 		Assert.Equal( AdManager.VideoRwd.eState.PLAYING, m.ad.load_video.state );
 		Assert.False( Manager.IsRunning() );
-		Run( 0.1f, Dt );
+		Run( 0.1f );
 		Assert.True( Manager.IsRunning() );
 		Assert.Equal( coin + 400, m.data.coin );
 		Assert.False( m.HasPresentBox() );
-		Run( 1f, Dt );
+		Run( 1f );
 		Assert.Equal( coin + 400, UI.GetUICoin().reserved_coin );
 		Assert.True( AdManager.IsVideoLoadCompleted() );
 	}
@@ -201,7 +182,7 @@ public class AdTests : GameTest
 	[Fact]
 	public void An_untouched_present_box_goes_after_60_seconds()
 	{
-		Manager m = Wagon();
+		Manager m = StartWagon();
 		PresentBox( m );
 		Run( 59f, 0.5f );
 		Assert.True( m.HasPresentBox() );

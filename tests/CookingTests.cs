@@ -7,7 +7,6 @@ using Xunit;
 /// </summary>
 public class CookingTests : GameTest
 {
-	const float Dt = 0.05f;
 	readonly Data data;
 	readonly Data.StoreData store;
 
@@ -18,9 +17,7 @@ public class CookingTests : GameTest
 	/// </summary>
 	public CookingTests()
 	{
-		WagonScene.Register();
-		Host.LoadScene( WagonScene.Name );
-		Run( 6f, Dt );
+		StartWagon();
 		data = Data.Init();
 		store = data.store_data[ 0 ];
 		store.fridge.dishes[ 0 ].type = Data.eFoodType.STRAWBERRY;
@@ -40,41 +37,21 @@ public class CookingTests : GameTest
 	/// <summary>The wagon scene (re)loaded on the data set up, with the cooking field opened from the work button.</summary>
 	static FieldCooking Open()
 	{
-		Host.LoadScene( WagonScene.Name );
-		Host.Step( Dt );
+		StartWagon( 0.05f );
 		FieldCooking field = (FieldCooking)UI.OpenWorkField( UIBottomContents.WorkType.Cooking );
-		Run( 1.5f, Dt );
+		Run( 1.5f );
 		return field;
-	}
-
-	static void Pointer( Vector3 world, bool down )
-	{
-		Input.SetMouse( Camera.main.WorldToScreenPoint( world ), down );
-		Host.Step( Dt );
-	}
-
-	static void Tap( Vector3 world )
-	{
-		Pointer( world, true );
-		Pointer( world, false );
-	}
-
-	static void Drag( Vector3 from, Vector3 to )
-	{
-		Pointer( from, true );
-		for( int i = 1; i <= 4; ++i ) Pointer( Vector3.Lerp( from, to, i / 4f ), true );
-		Pointer( to, false );
 	}
 
 	/// <summary>The crepe's bake (and, with burn, its keeping) time passes.</summary>
 	static void Elapse( Data.StoreData.Crepe crepe, bool burn )
 	{
 		crepe.start_time -= ( crepe.limit + ( burn ? CrepeManager.BURNT_TIME : 0 ) + 1 ) * TimeSpan.TicksPerSecond;
-		Run( 1.1f, Dt );
+		Run( 1.1f );
 	}
 
 	[Fact]
-	public void BakeTopServeTrashAndClose()
+	public void Bake_top_serve_trash_and_close_through_touches()
 	{
 		FieldCooking field = Open();
 		Assert.Same( field, UI.GetField() );
@@ -103,7 +80,7 @@ public class CookingTests : GameTest
 		Assert.Equal( Data.StoreData.Crepe.eState.BURNT, plate2.state );
 		// The trash jumps again and again while a crepe is burnt, and swallows it.
 		Animation trash = field.GetTrash().GetComponent<Animation>();
-		Run( 1f, Dt );
+		Run( 1f );
 		Assert.True( trash.IsPlaying( "TrashJump" ) );
 		Drag( crepes[ 1 ].transform.position, field.GetTrash().transform.position - new Vector3( 0f, 0.15f ) );
 		Assert.Equal( Data.StoreData.Crepe.eState.NONE, plate2.state );
@@ -112,7 +89,7 @@ public class CookingTests : GameTest
 		// A touch outside the field closes it; the waiting customer is back at its plate in the scene.
 		Tap( new Vector3( 2.5f, 2.5f ) );
 		Assert.Null( UI.GetField() );
-		Run( 1.5f, Dt );
+		Run( 1.5f );
 		Assert.True( field == null );
 		Character customer = Manager.GetSceneManager()._getCharacter( 1 );
 		Assert.True( customer.gameObject.activeSelf );
@@ -122,8 +99,7 @@ public class CookingTests : GameTest
 	/// <summary>Worker 1 cooking at plate 2, with strawberry crepes ready on the given plates.</summary>
 	void WorkerWithCrepes( params int[] plates )
 	{
-		store.visit_parttimer.Add( 1 );
-		data.worker[ 1 ].place = Data.ePlace.VISIT_AREA;
+		Hire( data, Data.AreaData.eArea.HARVEST, 1 );
 		data.worker[ 1 ].state = ParttimeManager.eState.COOKING;
 		store.plates[ 1 ].use_chara = 1;
 		foreach( int p in plates )
@@ -140,13 +116,13 @@ public class CookingTests : GameTest
 		{
 			FieldCooking.WorkerInfo w = field.workers[ 0 ];
 			if( w.crepe_food != Data.eFoodType.NONE && w.dog.GetPurpose() == Target.Purpose.Plate_1 ) return w;
-			Host.Step( Dt );
+			Host.Step( 0.05f );
 		}
 		throw new Exception( "the worker never carried a crepe to the customer" );
 	}
 
 	[Fact]
-	public void WorkerTakesCrepeFromPlateToCustomerAndGoesBackOnClose()
+	public void A_worker_takes_a_crepe_from_its_plate_to_the_customer_and_goes_back_on_close()
 	{
 		WorkerWithCrepes( 1 );
 		FieldCooking field = Open();
@@ -155,7 +131,7 @@ public class CookingTests : GameTest
 		Assert.Equal( 1, w.target_crepe );
 		Assert.Equal( Data.StoreData.Crepe.eState.NONE, store.plates[ 1 ].cook_crepe.state );
 		int coin = data.coin;
-		Run( 2f, Dt );
+		Run( 2f );
 		Assert.Equal( coin + Price.BuyCrepe( Data.eFoodType.STRAWBERRY ), data.coin );
 		Assert.DoesNotContain( 0, store.order_customer );
 		Assert.Equal( "WorkerPoint_1", w.dog.node.name );
@@ -173,7 +149,7 @@ public class CookingTests : GameTest
 	/// the worker finds no one waiting for its food and, with no customer left, eats it.
 	/// </summary>
 	[Fact]
-	public void CustomerServedWhileWorkerWalkedLeavesTheWorkerItsCrepe()
+	public void A_customer_served_while_the_worker_walked_leaves_the_worker_its_crepe()
 	{
 		store.order_customer.Remove( 1 );
 		store.plates[ 2 ].wait_chara = -1;
@@ -184,7 +160,7 @@ public class CookingTests : GameTest
 		int coin = data.coin;
 		Drag( field.GetCrepes()[ 3 - w.target_crepe ].transform.position, field.GetCustomers()[ 0 ].position );
 		Assert.Equal( coin + Price.BuyCrepe( Data.eFoodType.STRAWBERRY ), data.coin );
-		Run( 2f, Dt );
+		Run( 2f );
 		Assert.Equal( coin + Price.BuyCrepe( Data.eFoodType.STRAWBERRY ), data.coin );
 		Assert.Equal( Character.State.CrepeEating, w.dog.state );
 	}

@@ -8,46 +8,23 @@ using Xunit;
 /// </summary>
 public class JobsTests : GameTest
 {
-	const float Dt = 0.05f;
 	readonly Data data;
 
 	/// <summary>HARVEST and TOWN registered; HARVEST's workers 1, 2, 3, TOWN's 4, 5.</summary>
 	public JobsTests()
 	{
-		WagonScene.Register();
-		Host.LoadScene( WagonScene.Name );
-		Run( 6f, Dt );
+		StartWagon();
 		data = Data.Init();
-		data.store_data[ 1 ].reg = 1;
-		data.store_data[ 0 ].visit_parttimer.AddRange( new[] { 1, 2, 3 } );
-		data.store_data[ 1 ].visit_parttimer.AddRange( new[] { 4, 5 } );
+		for( int id = 1; id <= 5; ++id ) Hire( data, id <= 3 ? Data.AreaData.eArea.HARVEST : Data.AreaData.eArea.TOWN, id );
 	}
 
 	/// <summary>The wagon scene (re)loaded on the data set up, and the jobs field opened by its button.</summary>
 	static FieldJobs Open()
 	{
-		Host.LoadScene( WagonScene.Name );
-		Run( 6f, Dt );
-		Tap( UI.GetUIBottomContents().transform.Find( "Controller/Jobs" ) );
-		Run( 1.5f, Dt );
+		StartWagon();
+		Tap( UI.GetUIBottomContents().transform.Find( "Controller/Jobs" ).position );
+		Run( 1.5f );
 		return (FieldJobs)UI.GetField();
-	}
-
-	static void Pointer( Vector3 world, bool down )
-	{
-		Input.SetMouse( Camera.main.WorldToScreenPoint( world ), down );
-		Host.Step( Dt );
-	}
-
-	static void Tap( Transform t )
-	{
-		Tap( t.position );
-	}
-
-	static void Tap( Vector3 world )
-	{
-		Pointer( world, true );
-		Pointer( world, false );
 	}
 
 	/// <summary>A point of the character's touch that no other touch covers.</summary>
@@ -67,10 +44,7 @@ public class JobsTests : GameTest
 	/// <summary>Carries the worker with that id onto the area.</summary>
 	static void Move( Field field, int id, string area )
 	{
-		Vector3 from = Grip( field.dogs.Find( a => a.id == id ) ), to = field.transform.Find( area ).position;
-		Pointer( from, true );
-		for( int i = 1; i <= 4; ++i ) Pointer( Vector3.Lerp( from, to, i / 4f ), true );
-		Pointer( to, false );
+		Drag( Grip( field.dogs.Find( a => a.id == id ) ), field.transform.Find( area ).position );
 	}
 
 	static bool Lit( FieldJobs field )
@@ -86,7 +60,7 @@ public class JobsTests : GameTest
 
 		Move( field, 1, "Area_1" );
 		Assert.True( Lit( field ) );
-		Tap( field.transform.Find( "Background/Bg/fix_button" ) );
+		Tap( field.transform.Find( "Background/Bg/fix_button" ).position );
 		Assert.Equal( new[] { 2, 3 }, data.store_data[ 0 ].visit_parttimer );
 		Assert.Equal( new[] { 1, 4, 5 }, data.store_data[ 1 ].visit_parttimer );
 		Assert.False( Lit( field ) );
@@ -96,7 +70,7 @@ public class JobsTests : GameTest
 		// A fourth worker in an area: the fix is refused.
 		Move( field, 2, "Area_1" );
 		Assert.True( Lit( field ) );
-		Tap( field.transform.Find( "Background/Bg/fix_button" ) );
+		Tap( field.transform.Find( "Background/Bg/fix_button" ).position );
 		Assert.Equal( new[] { 1, 4, 5 }, data.store_data[ 1 ].visit_parttimer );
 
 		// Back where it was, nothing is left to fix.
@@ -109,32 +83,36 @@ public class JobsTests : GameTest
 		Assert.False( Lit( field ) );
 		Move( field, 2, "Area_1" );
 		Move( field, 4, "Area_0" );
-		Tap( field.transform.Find( "Background/Bg/fix_button" ) );
+		Tap( field.transform.Find( "Background/Bg/fix_button" ).position );
 		Assert.Equal( new[] { 3, 4 }, data.store_data[ 0 ].visit_parttimer );
 		Assert.Equal( new[] { 1, 2, 5 }, data.store_data[ 1 ].visit_parttimer );
 
 		// A touch outside the field closes it.
 		Tap( new Vector3( 2.5f, 5.2f ) );
 		Assert.Null( UI.GetField() );
-		Run( 1.5f, Dt );
+		Run( 1.5f );
 		Assert.True( field == null );
 	}
 
 	[Fact]
 	public void A_hired_candidate_costs_its_price_and_joins_the_first_area_with_room()
 	{
-		data.SetCoinCount( Price.BuyAddParttimer( 5 ) + 50 );
+		data.SetCoinCount( Price.BuyAddParttimer( 5 ) - 1 );
 		FieldJobs field = Open();
 
-		Tap( field.transform.Find( "Background/Bg/plus_button" ) );
-		Run( 1.5f, Dt );
+		Tap( field.transform.Find( "Background/Bg/plus_button" ).position );
+		Run( 1.5f );
 		FieldJobsPlus plus = field.jobs_plus;
 		Assert.Equal( 5, plus.current_worker_count );
 		Assert.False( plus.transform.Find( "ok_button" ).GetComponent<BoxCollider2D>().enabled );
 		CharacterJobsPlus six = plus.GetComponentsInChildren<CharacterJobsPlus>().First( a => a.id == 6 );
 		Tap( Grip( six ) );
 		Assert.Same( six, plus.current_dog );
-		Tap( plus.transform.Find( "ok_button" ) );
+		// Too few coins leave the hire off.
+		Assert.False( plus.transform.Find( "ok_button" ).GetComponent<BoxCollider2D>().enabled );
+		data.SetCoinCount( Price.BuyAddParttimer( 5 ) + 50 );
+		Tap( Grip( six ) );
+		Tap( plus.transform.Find( "ok_button" ).position );
 
 		Assert.Equal( 50, data.coin );
 		Assert.Equal( new[] { 4, 5, 6 }, data.store_data[ 1 ].visit_parttimer );
@@ -142,7 +120,7 @@ public class JobsTests : GameTest
 		Assert.Equal( 1, data.MissionAchievement( Data.MissionData.CategoryType.Jobs, (int)Tutorial.PARTTIME_MISSION.ADD_MEMBER_HARD ) );
 		Assert.Null( field.jobs_plus );
 		// The newcomer walks into its area.
-		Run( 8f, Dt );
+		Run( 8f );
 		Assert.Equal( "Area_1", field.dogs.Find( a => a.id == 6 ).territory.name );
 		Assert.True( plus == null );
 
@@ -153,22 +131,11 @@ public class JobsTests : GameTest
 	}
 
 	[Fact]
-	public void Too_few_coins_leave_the_hire_off()
-	{
-		data.SetCoinCount( Price.BuyAddParttimer( 5 ) - 1 );
-		FieldJobs field = Open();
-		Tap( field.transform.Find( "Background/Bg/plus_button" ) );
-		Run( 1.5f, Dt );
-		Tap( Grip( field.jobs_plus.GetComponentsInChildren<CharacterJobsPlus>()[ 0 ] ) );
-		Assert.False( field.jobs_plus.transform.Find( "ok_button" ).GetComponent<BoxCollider2D>().enabled );
-	}
-
-	[Fact]
 	public void A_worker_chosen_becomes_the_lead_dog_and_the_lead_takes_its_place()
 	{
 		FieldJobs field = Open();
-		Tap( field.transform.Find( "main_change_button" ) );
-		Run( 1.5f, Dt );
+		Tap( field.transform.Find( "main_change_button" ).position );
+		Run( 1.5f );
 		FieldMainChange change = field.main_change;
 		Tap( Grip( change.dogs.Find( a => a.id == 2 ) ) );
 
@@ -179,7 +146,7 @@ public class JobsTests : GameTest
 		Manager scene = Manager.GetSceneManager();
 		Assert.Equal( 2, scene.main_dog.id );
 		Assert.NotNull( scene._getCharacter( Character.Type.Dog, 0 ) );
-		Run( 1.5f, Dt );
+		Run( 1.5f );
 		Assert.True( change == null );
 	}
 

@@ -1,5 +1,3 @@
-using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Category = Data.MissionData.CategoryType;
@@ -13,22 +11,7 @@ public class MissionTests : GameTest
 
 	public MissionTests()
 	{
-		Type t = typeof( Manager );
-		BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
-		t.GetField( "first_time", flags ).SetValue( null, true );
-		t.GetField( "diff_time", flags ).SetValue( null, 0 );
-		WagonScene.Register();
-		Host.LoadScene( WagonScene.Name );
-		m = Manager.GetSceneManager();
-	}
-
-	static void Tap( Vector3 world )
-	{
-		Vector3 screen = Camera.main.WorldToScreenPoint( world );
-		Input.SetMouse( screen, true );
-		Host.Step( 0.05f );
-		Input.SetMouse( screen, false );
-		Host.Step( 0.05f );
+		m = StartWagon( 0f );
 	}
 
 	static Transform Find( string name )
@@ -41,24 +24,13 @@ public class MissionTests : GameTest
 		return item.Find( "check_mark" ).GetComponent<SpriteRenderer>().sprite;
 	}
 
-	/// <summary>Whether a touch on empty screen counts as the scene's own (MainMode only).</summary>
-	bool ScreenTouchable()
-	{
-		Input.SetMouse( Camera.main.WorldToScreenPoint( new Vector3( -2.5f, 4.5f, 0f ) ), true );
-		Host.Step( 0.05f );
-		bool touchable = m.tm.IsExecuteScreenTouchEvent();
-		Input.SetMouse( Vector3.zero, false );
-		Host.Step( 0.05f );
-		return touchable;
-	}
-
 	[Fact]
-	public void ListShowsCheckMarksSelectsItemsAndCloses()
+	public void The_list_shows_check_marks_selects_items_and_closes()
 	{
 		m.data.SetMissionAchievement( Category.Earnings, 1 );
 		Find( "UIBottomContents" ).Find( "mission_button" ).GetComponent<TouchEvent>().ClickUp.Invoke();
 		Run( 1.5f );
-		Assert.False( ScreenTouchable() );
+		Assert.False( ScreenTouchable( m ) );
 
 		Transform list = Find( "UIMission" );
 		for( int i = 0; i < Data.MissionData.ItemMax.Length; ++i )
@@ -76,11 +48,11 @@ public class MissionTests : GameTest
 		Tap( list.Find( "outline_bottom/close_button" ).position );
 		Run( 1.5f );
 		Assert.False( UIMission.IsOpen() );
-		Assert.True( ScreenTouchable() );
+		Assert.True( ScreenTouchable( m ) );
 	}
 
 	[Fact]
-	public void PickupPausesTheGameUntilItsClose()
+	public void The_pickup_pauses_the_game_until_its_close()
 	{
 		Tutorial.Pickup();
 		Assert.Equal( UIMission.Type.Pickup, UIMission.MissionType() );
@@ -94,7 +66,7 @@ public class MissionTests : GameTest
 	}
 
 	[Fact]
-	public void SecondConditionForTheSameControlClosesTheHint()
+	public void A_second_condition_for_the_same_control_closes_the_hint()
 	{
 		UIMission hint = UIMission.Condition( UIBottomContents.ControllerType.Jobs, m, Category.Jobs, 0 );
 		hint.SetPosition( UIBottomContents.ControllerType.Jobs );
@@ -105,7 +77,7 @@ public class MissionTests : GameTest
 	}
 
 	[Fact]
-	public void CompletedBannerChecksUnlocksThenSlidesAway()
+	public void The_completed_banner_checks_unlocks_then_slides_away()
 	{
 		foreach( int i in new[] { 0, 1, 2 } ) m.data.SetMissionAchievement( Category.MakeCrepe, i );
 		GameObject shop_lock = Find( "UIBottomContents" ).Find( "Controller/Shop/lock" ).gameObject;

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,47 +8,18 @@ using Xunit;
 /// </summary>
 public class StartTests : GameTest
 {
-	public StartTests()
-	{
-		FreshProcess();
-		WagonScene.Register();
-	}
-
-	/// <summary>
-	/// Manager's statics back to their values at process start, as a new run of the game has them.
-	/// </summary>
-	static void FreshProcess()
-	{
-		Type t = typeof( Manager );
-		BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
-		t.GetField( "first_time", flags ).SetValue( null, true );
-		t.GetField( "diff_time", flags ).SetValue( null, 0 );
-		t.GetField( "instance", flags ).SetValue( null, null );
-		Manager.restart = false;
-	}
-
-	static Manager Start()
-	{
-		Host.LoadScene( WagonScene.Name );
-		return Manager.GetSceneManager();
-	}
-
 	/// <summary>The game starts again in a new process, on what was saved.</summary>
 	static Manager Restart()
 	{
 		Host.Reset();
 		FreshProcess();
-		WagonScene.Register();
-		return Start();
+		return StartWagon( 0f );
 	}
 
 	/// <summary>Worker 1 works at TOWN, sleepy: each catch-up tick counts its action down by one.</summary>
 	static Data.Worker SleepyWorkerInTown( Data data )
 	{
-		data.store_data[ (int)Data.AreaData.eArea.TOWN ].reg = 1;
-		data.store_data[ (int)Data.AreaData.eArea.TOWN ].visit_parttimer.Add( 1 );
-		Data.Worker w = data.worker[ 1 ];
-		w.place = Data.ePlace.VISIT_AREA;
+		Data.Worker w = Hire( data, Data.AreaData.eArea.TOWN, 1 );
 		w.state = ParttimeManager.eState.SLEEPY;
 		w.status[ 1 ] = 0;
 		w.turn_count = 1000;
@@ -68,7 +38,7 @@ public class StartTests : GameTest
 	[Fact]
 	public void First_start_on_an_empty_folder_makes_a_new_game_shows_the_main_dog_and_saves()
 	{
-		Manager m = Start();
+		Manager m = StartWagon( 0f );
 
 		Assert.True( Manager.IsRunning() );
 		Assert.Equal( Data.StartCoin, m.data.coin );
@@ -87,11 +57,10 @@ public class StartTests : GameTest
 	[Fact]
 	public void A_second_start_restores_what_the_first_saved()
 	{
-		Manager m = Start();
+		Manager m = StartWagon( 0f );
 		int furniture = UnityEngine.Object.FindObjectsOfType<Furniture>().Length;
 		m.data.SetCoinCount( 345 );
-		m.data.store_data[ 0 ].visit_parttimer.Add( 2 );
-		m.data.worker[ 2 ].place = Data.ePlace.VISIT_AREA;
+		Hire( m.data, Data.AreaData.eArea.HARVEST, 2 );
 		m.data.store_data[ 0 ].color[ 1 ] = new Color( 0.2f, 0.4f, 0.6f );
 		Host.SendApplicationQuit();
 
@@ -105,7 +74,7 @@ public class StartTests : GameTest
 	[Fact]
 	public void A_save_an_hour_old_runs_300_catch_up_ticks_on_start()
 	{
-		Manager m = Start();
+		Manager m = StartWagon( 0f );
 		SleepyWorkerInTown( m.data );
 		m.data.system_time -= 3600 * TimeSpan.TicksPerSecond;
 		m.data.Save();
@@ -120,7 +89,7 @@ public class StartTests : GameTest
 	[InlineData( 700, 180 )]
 	public void Pause_and_resume_after_a_minute_reloads_the_scene( int away, int ticks )
 	{
-		Manager m = Start();
+		Manager m = StartWagon( 0f );
 		Data.Worker w = SleepyWorkerInTown( m.data );
 		Run( 1f );
 		int before = w.turn_count;
@@ -136,11 +105,34 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
+	public void The_wagon_first_appearance_hides_furniture_and_dogs_and_touch_until_Running()
+	{
+		// The store flagged for its entrance (a first load of the process plays it too).
+		StartWagon();
+		Data data = Data.Init();
+		data.store_data[ (int)data.main_area ].first_appearance = 1;
+		Manager m = StartWagon( 0.05f );
+		TerritoryWagon wagon = (TerritoryWagon)m.GetTerritory( Territory.Type.Wagon );
+		Furniture chair = wagon.furnitures.Find( a => a.type == Furniture.Type.Chair );
+		SpriteRenderer chair_sprite = chair.transform.Find( "body" ).GetComponent<SpriteRenderer>();
+		Assert.Equal( TerritoryWagon.State.Appearance, wagon.state );
+		Assert.False( chair_sprite.enabled );
+		Assert.False( m.main_dog.gameObject.activeSelf );
+		Assert.False( ScreenTouchable( m ) );
+
+		Run( 6f );
+		Assert.Equal( TerritoryWagon.State.Running, wagon.state );
+		Assert.True( chair_sprite.enabled );
+		Assert.True( m.main_dog.gameObject.activeSelf );
+		Assert.Equal( 0, data.store_data[ (int)data.main_area ].first_appearance );
+		Assert.True( ScreenTouchable( m ) );
+	}
+
+	[Fact]
 	public void On_android_the_back_key_turns_a_status_panel_back_then_quits()
 	{
 		Application.platform = RuntimePlatform.Android;
-		Start();
-		Run( 6f );
+		StartWagon();
 		UI.ChgUIBottomContents( UIBottomContents.Type.Status );
 
 		PressBack();

@@ -8,16 +8,6 @@ public class TouchTests : GameTest
 {
 	int clicks, starts, drags, ends;
 
-	static void Touch( Vector3 from, Vector3 to )
-	{
-		Input.SetMouse( from, true );
-		Host.Step( 0.05f );
-		Input.SetMouse( to, true );
-		Host.Step( 0.05f );
-		Input.SetMouse( to, false );
-		Host.Step( 0.05f );
-	}
-
 	[Fact]
 	public void The_pointer_clicks_or_drags_the_event_under_it_as_the_mode_and_flags_allow()
 	{
@@ -32,30 +22,28 @@ public class TouchTests : GameTest
 		e.DragStart.AddListener( () => ++starts );
 		e.Drag.AddListener( () => ++drags );
 		e.DragEnd.AddListener( () => ++ends );
-		Vector3 on = Camera.main.WorldToScreenPoint( Vector3.zero );
-		Vector3 moved = on + new Vector3( 10f, 0f, 0f );
-		Vector3 off = Camera.main.WorldToScreenPoint( new Vector3( 3f, 0f, 0f ) );
+		Vector3 on = Vector3.zero, moved = new Vector3( 0.1f, 0f, 0f ), off = new Vector3( 3f, 0f, 0f );
 
-		Touch( on, on );
-		Touch( off, off );
-		Touch( on, moved );
+		Tap( on );
+		Tap( off );
+		Drag( on, moved );
 		Assert.Equal( 2, clicks );
 		Assert.Equal( 0, starts );
 
 		e.SetUseDrag( true );
-		Touch( on, moved );
-		Assert.Equal( new[] { 2, 1, 1, 1 }, new[] { clicks, starts, drags, ends } );
-		Assert.Equal( Camera.main.ScreenToWorldPoint( moved ), e.param.pos );
+		Drag( on, moved );
+		Assert.Equal( new[] { 2, 1, 4, 1 }, new[] { clicks, starts, drags, ends } );
+		Assert.Equal( moved, e.param.pos );
 
 		e.SetEnabled( false );
-		Touch( on, on );
+		Tap( on );
 		e.SetEnabled( true );
 		tm.SetMode( TouchManager.Ignore );
-		Touch( on, on );
+		Tap( on );
 		Assert.Equal( 2, clicks );
 
 		tm.SetMode( TouchManager.OccupiedMode );
-		Touch( on, on );
+		Tap( on );
 		Assert.Equal( 3, clicks );
 	}
 }

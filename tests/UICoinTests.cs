@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Xunit;
 
@@ -7,15 +6,6 @@ using Xunit;
 /// </summary>
 public class UICoinTests : GameTest
 {
-	/// <summary>The coin counter of the wagon scene, past the wagon's first appearance.</summary>
-	static UICoin WagonCoin()
-	{
-		WagonScene.Register();
-		Host.LoadScene( WagonScene.Name );
-		Run( 6f );
-		return UI.GetUICoin();
-	}
-
 	static Transform Child( Transform parent, string name )
 	{
 		foreach( Transform c in parent ) if( c.name == name ) return c;
@@ -43,7 +33,8 @@ public class UICoinTests : GameTest
 	[Fact]
 	public void Payments_of_other_stores_queue_and_pay_in_order()
 	{
-		UICoin ui = WagonCoin();
+		StartWagon();
+		UICoin ui = UI.GetUICoin();
 		int coin = ui.coin;
 		UI.SetPayment( Data.AreaData.eArea.TOWN, 30 );
 		UI.SetPayment( Data.AreaData.eArea.HARBOR, 250 );
@@ -67,20 +58,14 @@ public class UICoinTests : GameTest
 	[Fact]
 	public void A_tap_on_the_counter_toggles_the_total_coins_popup()
 	{
-		UICoin ui = WagonCoin();
+		StartWagon();
+		UICoin ui = UI.GetUICoin();
 		Data.Init().total_coin = 1234;
-		Vector3 at = Camera.main.WorldToScreenPoint( ui.transform.position );
-		Input.SetMouse( at, true );
-		Host.Step( 0.05f );
-		Input.SetMouse( at, false );
-		Host.Step( 0.05f );
+		Tap( ui.transform.position );
 		Transform total = Child( ui.transform, "Total" );
 		Assert.Equal( "1234", total.Find( "text" ).GetComponent<CustomText>().text );
 
-		Input.SetMouse( at, true );
-		Host.Step( 0.05f );
-		Input.SetMouse( at, false );
-		Host.Step( 0.05f );
+		Tap( ui.transform.position );
 		Assert.True( total == null );
 		Assert.Null( Child( ui.transform, "Total" ) );
 	}

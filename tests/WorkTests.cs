@@ -20,27 +20,20 @@ public class WorkTests : GameTest
 	/// </summary>
 	void Scene( Action setup )
 	{
-		WagonScene.Register();
-		Host.LoadScene( WagonScene.Name );
-		Host.Step( 0.05f );
+		StartWagon( 0.05f );
 		data = Data.Init();
 		setup();
-		Host.LoadScene( WagonScene.Name );
-		Run( 7f );
-		m = Manager.GetSceneManager();
+		m = StartWagon( 7f );
 	}
 
 	/// <summary>
-	/// Worker id works at area, its flyers at level flyer_level; the area's fridge holds count of food.
+	/// Worker id works at area, its flyers at level flyer_level; the area's fridge holds count strawberries.
 	/// </summary>
-	void Hire( Data.AreaData.eArea area, int id, int flyer_level, int count, Data.eFoodType food = STRAWBERRY )
+	void Hire( Data.AreaData.eArea area, int id, int flyer_level, int count )
 	{
 		Data.StoreData store = data.store_data[ (int)area ];
-		store.reg = 1;
-		store.visit_parttimer.Add( id );
-		data.worker[ id ].place = Data.ePlace.VISIT_AREA;
-		data.worker[ id ].skill[ 1 ].level = flyer_level;
-		store.fridge.dishes[ 0 ].type = count > 0 ? food : Data.eFoodType.NONE;
+		Hire( data, area, id ).skill[ 1 ].level = flyer_level;
+		store.fridge.dishes[ 0 ].type = count > 0 ? STRAWBERRY : Data.eFoodType.NONE;
 		store.fridge.dishes[ 0 ].count = count;
 	}
 
@@ -195,9 +188,16 @@ public class WorkTests : GameTest
 	}
 
 	/// <summary>
-	/// One tick for worker 1 at TOWN (off screen) beside worker 2 in state other.
+	/// One tick for worker 1 at TOWN (off screen), idle beside worker 2 in state other, with orders
+	/// customers ordering, waits waiting for grapes and stock strawberries in the fridge.
 	/// </summary>
-	ParttimeManager.eState Choose( int orders, int waits, ParttimeManager.eState other, int stock )
+	[Theory]
+	[InlineData( 1, 0, ParttimeManager.eState.FLYER, 10, ParttimeManager.eState.GO_COOKING )]
+	[InlineData( 0, 0, ParttimeManager.eState.COOKING, 10, ParttimeManager.eState.GO_FLYER )]
+	[InlineData( 0, 2, ParttimeManager.eState.FLYER, 4, ParttimeManager.eState.GO_FARM_GRAPE )]
+	[InlineData( 1, 2, ParttimeManager.eState.COOKING, 10, ParttimeManager.eState.GO_FLYER )]
+	[InlineData( 2, 2, ParttimeManager.eState.COOKING, 10, ParttimeManager.eState.GO_COOKING )]
+	public void An_idle_worker_chooses_cooking_harvest_or_flyers_by_orders_waits_and_stock( int orders, int waits, ParttimeManager.eState other, int stock, ParttimeManager.eState chosen )
 	{
 		Scene( () => { Hire( TOWN, 1, 0, stock ); Hire( TOWN, 2, 0, stock ); } );
 		data.worker[ 1 ].state = ParttimeManager.eState.NONE;
@@ -206,28 +206,8 @@ public class WorkTests : GameTest
 		for( int i = 0; i < orders; ++i ) Customer( TOWN, STRAWBERRY, i );
 		for( int i = 0; i < waits; ++i ) Customer( TOWN, Data.eFoodType.GRAPE, -1 );
 		m.parttime_mg.CheckParttimerReg();
-		return data.worker[ 1 ].state;
-	}
-
-	[Fact]
-	public void An_idle_worker_cooks_for_orders_else_hands_out_flyers()
-	{
-		Assert.Equal( ParttimeManager.eState.GO_COOKING, Choose( 1, 0, ParttimeManager.eState.FLYER, 10 ) );
-		Assert.Equal( 1, data.store_data[ (int)TOWN ].plates[ 0 ].use_chara );
-		Assert.Equal( ParttimeManager.eState.GO_FLYER, Choose( 0, 0, ParttimeManager.eState.COOKING, 10 ) );
-	}
-
-	[Fact]
-	public void With_a_flyer_out_and_the_fridge_short_an_idle_worker_harvests_the_popular_food()
-	{
-		Assert.Equal( ParttimeManager.eState.GO_FARM_GRAPE, Choose( 0, 2, ParttimeManager.eState.FLYER, 4 ) );
-	}
-
-	[Fact]
-	public void Beside_a_cook_a_second_cook_goes_only_past_the_customer_limit()
-	{
-		Assert.Equal( ParttimeManager.eState.GO_FLYER, Choose( 1, 2, ParttimeManager.eState.COOKING, 10 ) );
-		Assert.Equal( ParttimeManager.eState.GO_COOKING, Choose( 2, 2, ParttimeManager.eState.COOKING, 10 ) );
+		Assert.Equal( chosen, data.worker[ 1 ].state );
+		Assert.Equal( chosen == ParttimeManager.eState.GO_COOKING, Array.Exists( data.store_data[ (int)TOWN ].plates, p => p.use_chara == 1 ) );
 	}
 
 	[Fact]

@@ -10,8 +10,6 @@ public static class WebMediator
 {
 	public static bool fail;
 	public static bool native_shown;
-	public static float native_top;
-	public static float native_bottom;
 
 	private static Answer answer;
 
@@ -36,13 +34,11 @@ public static class WebMediator
 	}
 
 	/// <summary>
-	/// Shows the native ad between the two screen heights.
+	/// Shows the native ad between the two screen heights: the stand-in records that it shows.
 	/// </summary>
 	public static void ShowNative(float top, float bottom)
 	{
 		native_shown = true;
-		native_top = top;
-		native_bottom = bottom;
 	}
 
 	public static void RemoveNative()

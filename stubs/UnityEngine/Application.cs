@@ -5,14 +5,8 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
 		WindowsEditor = 7,
-		IPhonePlayer = 8,
 		Android = 11,
-		LinuxPlayer = 13,
-		LinuxEditor = 16,
 	}
 
 	public enum NetworkReachability
@@ -25,7 +19,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		static string _persistentDataPath;
-		static string _dataPath;
 
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsEditor;
 
@@ -36,18 +29,6 @@ namespace UnityEngine
 		{
 			get { return _persistentDataPath ?? Path.Combine(Directory.GetCurrentDirectory(), "save"); }
 			set { _persistentDataPath = value; }
-		}
-
-		/// <summary>Default: the working directory.</summary>
-		public static string dataPath
-		{
-			get { return _dataPath ?? Directory.GetCurrentDirectory(); }
-			set { _dataPath = value; }
-		}
-
-		public static bool isPlaying
-		{
-			get { return true; }
 		}
 
 		/// <summary>Sends OnApplicationQuit and ends the player loop (Host.Quit).</summary>

@@ -6,14 +6,8 @@ namespace UnityEngine
 	/// <summary>A clip the project does not ship is a placeholder 1 s long.</summary>
 	public sealed class AudioClip : Object
 	{
-		/// <summary>Seconds (read-only in Unity; settable here for the placeholder).</summary>
-		public float length { get; set; } = 1f;
-	}
-
-	public sealed class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
+		/// <summary>Seconds.</summary>
+		public float length { get; } = 1f;
 	}
 
 	public sealed class AudioSource : Behaviour
@@ -24,9 +18,7 @@ namespace UnityEngine
 
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		/// <summary>Seconds into the clip.</summary>
 		public float time { get; set; }
 
@@ -68,11 +60,6 @@ namespace UnityEngine
 
 		public void PlayOneShot(AudioClip clip)
 		{
-			PlayOneShot(clip, 1f);
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
-		{
 			if (clip != null)
 			{
 				one_shots.Add(clip.length);
@@ -82,8 +69,8 @@ namespace UnityEngine
 		// Called by the player loop every frame.
 		void Update()
 		{
-			float dt = Time.unscaledDeltaTime * Mathf.Abs(pitch);
-			if (paused || AudioListener.pause)
+			float dt = Time.deltaTime;
+			if (paused)
 			{
 				return;
 			}

@@ -15,22 +15,9 @@ namespace UnityEngine
 		public Vector3 extents
 		{
 			get { return size * 0.5f; }
-			set { size = value * 2f; }
 		}
 
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
-
-		/// <summary>Inclusive on every face.</summary>
-		public bool Contains(Vector3 point)
-		{
-			Vector3 lo = min, hi = max;
-			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-		}
-
-		public override string ToString()
-		{
-			return "Center: " + center + ", Extents: " + extents;
-		}
 	}
 }

@@ -3,8 +3,6 @@ namespace UnityEngine
 {
 	public sealed class Camera : Behaviour
 	{
-		public bool orthographic = true;
-
 		/// <summary>Half the view height in world units: 5.68 shows 11.36 units on 1136 px (100 px a unit).</summary>
 		public float orthographicSize = 5.68f;
 
@@ -25,10 +23,6 @@ namespace UnityEngine
 				return made;
 			}
 		}
-
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
-		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		float PixelsPerUnit
 		{

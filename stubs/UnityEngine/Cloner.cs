@@ -64,7 +64,6 @@ namespace UnityEngine
 		{
 			GameObject dst = new GameObject(src.name);
 			dst.layer = src.layer;
-			dst.tag = src.tag;
 			if (!src.activeSelf)
 			{
 				dst.SetActive(false);

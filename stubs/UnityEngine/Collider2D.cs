@@ -41,13 +41,6 @@ namespace UnityEngine
 		/// <summary>Every layer but "Ignore Raycast".</summary>
 		public const int DefaultRaycastLayers = ~(1 << 2);
 
-		/// <summary>The hit collider with the lowest z, or null.</summary>
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
-		{
-			Collider2D[] all = OverlapPointAll(point, layerMask);
-			return all.Length > 0 ? all[0] : null;
-		}
-
 		/// <summary>Enabled colliders on live active objects in the layer mask that hold the point, by increasing z.</summary>
 		public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers)
 		{

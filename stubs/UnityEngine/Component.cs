@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine: Component (attached to a GameObject) and Behaviour (can be enabled).
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -25,12 +23,6 @@ namespace UnityEngine
 			set { go.name = value; }
 		}
 
-		public string tag
-		{
-			get { return go.tag; }
-			set { go.tag = value; }
-		}
-
 		/// <summary>Whether this component takes part in OnEnable/Update (Behaviours: their enabled flag).</summary>
 		internal virtual bool IsEnabled
 		{
@@ -40,11 +32,6 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			return go.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return go.GetComponent(type);
 		}
 
 		public T[] GetComponents<T>()
@@ -66,11 +53,6 @@ namespace UnityEngine
 		{
 			go.SendMessage(methodName, value);
 		}
-
-		public bool CompareTag(string tag)
-		{
-			return go.CompareTag(tag);
-		}
 	}
 
 	public class Behaviour : Component
@@ -89,11 +71,6 @@ namespace UnityEngine
 				_enabled = value;
 				Host.Refresh(this);
 			}
-		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return _enabled && go.activeInHierarchy; }
 		}
 
 		internal override bool IsEnabled

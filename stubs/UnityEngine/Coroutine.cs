@@ -1,19 +1,12 @@
 // Stand-in for the Unity engine: Coroutine and the yield instructions (run by Host's player loop).
-using System;
 using System.Collections;
 
 namespace UnityEngine
 {
-	public class YieldInstruction
-	{
-	}
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string methodName;
-		internal bool invoke;  // made by MonoBehaviour.Invoke
 		internal bool done;
 		internal object waitFor;    // what the last yield returned
 		internal float waitUntil;   // WaitForSeconds: Time.time to resume at
@@ -24,8 +17,8 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Waits the given seconds of scaled loop time.</summary>
-	public sealed class WaitForSeconds : YieldInstruction
+	/// <summary>Waits the given seconds of loop time.</summary>
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 
@@ -33,10 +26,5 @@ namespace UnityEngine
 		{
 			this.seconds = seconds;
 		}
-	}
-
-	/// <summary>Resumes at the end of the frame, after LateUpdate.</summary>
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
 	}
 }

@@ -19,10 +19,5 @@ namespace UnityEngine
 		{
 			Console.Error.WriteLine("Error: " + message);
 		}
-
-		public static void LogFormat(string format, params object[] args)
-		{
-			Console.Error.WriteLine(format, args);
-		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: GameObject (active state, layer, tag, components, Find, SendMessage).
+// Stand-in for the Unity engine: GameObject (active state, layer, components, Find, SendMessage).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -14,7 +14,6 @@ namespace UnityEngine
 		Transform _transform;
 
 		public int layer;
-		public string tag = "Untagged";
 
 		public GameObject() : this("New Game Object")
 		{
@@ -64,11 +63,6 @@ namespace UnityEngine
 			}
 			_activeSelf = value;
 			Host.RefreshTree(this);
-		}
-
-		public bool CompareTag(string tag)
-		{
-			return this.tag == tag;
 		}
 
 		public T AddComponent<T>() where T : Component

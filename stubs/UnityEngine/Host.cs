@@ -22,12 +22,11 @@ namespace UnityEngine
 		static string pending_scene;
 		static bool in_frame;
 		internal static int suspend;  // >0 while Instantiate builds a clone: no messages yet
-		internal static string active_scene = "";
 
 		/// <summary>True until Application.Quit.</summary>
 		public static bool running { get; private set; } = true;
 
-		/// <summary>Runs one frame: Start, Update, coroutines, LateUpdate, end-of-frame coroutines, destroys, scene load, input reset.</summary>
+		/// <summary>Runs one frame: Start, Update, coroutines, LateUpdate, destroys, scene load, input reset.</summary>
 		public static void Step(float dt)
 		{
 			in_frame = true;
@@ -50,7 +49,7 @@ namespace UnityEngine
 						Send(c, "Update");
 					}
 				}
-				RunCoroutines(false);
+				RunCoroutines();
 				foreach (Component c in list)
 				{
 					if (c.enabledState && c.started && !c.destroyed)
@@ -58,7 +57,6 @@ namespace UnityEngine
 						Send(c, "LateUpdate");
 					}
 				}
-				RunCoroutines(true);
 				ProcessDestroys();
 				if (pending_scene != null)
 				{
@@ -112,7 +110,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>For tests: destroys every object (persistent and assets too), forgets coroutines and the active scene, resets Time.</summary>
+		/// <summary>For tests: destroys every object (persistent and assets too), forgets coroutines, resets Time.</summary>
 		public static void Reset()
 		{
 			foreach (GameObject g in objects.ToArray())
@@ -126,7 +124,6 @@ namespace UnityEngine
 			coroutines.Clear();
 			pending_destroys.Clear();
 			pending_scene = null;
-			active_scene = "";
 			running = true;
 			in_frame = false;
 			suspend = 0;
@@ -149,7 +146,6 @@ namespace UnityEngine
 					DestroyNow(g);
 				}
 			}
-			active_scene = name;
 			build();
 		}
 
@@ -213,7 +209,7 @@ namespace UnityEngine
 			}
 			if (!active && c is MonoBehaviour)
 			{
-				StopCoroutines((MonoBehaviour)c, co => !co.invoke);
+				StopCoroutines((MonoBehaviour)c, co => true);
 			}
 		}
 
@@ -243,7 +239,7 @@ namespace UnityEngine
 			IEnumerator e = Call(c, m, null) as IEnumerator;
 			if (e != null && c is MonoBehaviour)
 			{
-				StartCoroutine((MonoBehaviour)c, e, null);
+				StartCoroutine((MonoBehaviour)c, e);
 			}
 		}
 
@@ -377,7 +373,7 @@ namespace UnityEngine
 
 		// ---- coroutines ----
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (owner.destroyed || !owner.go.IsLive || !owner.go.activeInHierarchy)
 			{
@@ -387,7 +383,6 @@ namespace UnityEngine
 			Coroutine co = new Coroutine();
 			co.owner = owner;
 			co.routine = routine;
-			co.methodName = methodName;
 			coroutines.Add(co);
 			Advance(co);
 			return co;
@@ -404,11 +399,11 @@ namespace UnityEngine
 			}
 		}
 
-		static void RunCoroutines(bool endOfFrame)
+		static void RunCoroutines()
 		{
 			foreach (Coroutine co in coroutines.ToArray())
 			{
-				if (co.done || (co.waitFor is WaitForEndOfFrame) != endOfFrame || co.waitFrame >= Time.frameCount)
+				if (co.done || co.waitFrame >= Time.frameCount)
 				{
 					continue;
 				}
@@ -470,7 +465,7 @@ namespace UnityEngine
 			}
 			else if (y is IEnumerator)
 			{
-				co.waitFor = StartCoroutine(co.owner, (IEnumerator)y, null);
+				co.waitFor = StartCoroutine(co.owner, (IEnumerator)y);
 			}
 		}
 	}

@@ -5,20 +5,9 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0,
-		Backspace = 8,
-		Tab = 9,
-		Return = 13,
 		Escape = 27,
-		Space = 32,
-		UpArrow = 273,
-		DownArrow = 274,
-		RightArrow = 275,
-		LeftArrow = 276,
 		Menu = 319,
 		Mouse0 = 323,
-		Mouse1 = 324,
-		Mouse2 = 325,
 	}
 
 	public static class Input
@@ -29,9 +18,6 @@ namespace UnityEngine
 
 		/// <summary>The pointer in screen pixels (origin bottom left).</summary>
 		public static Vector3 mousePosition { get; private set; }
-
-		/// <summary>Always 0: the pointer is the mouse, as in the editor.</summary>
-		public static int touchCount { get { return 0; } }
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }

@@ -17,13 +17,8 @@ namespace UnityEngine
 	{
 		const int MaxDepth = 10;  // Unity's serialization depth limit
 
+		/// <summary>"" for null.</summary>
 		public static string ToJson(object obj)
-		{
-			return ToJson(obj, false);
-		}
-
-		/// <summary>"" for null; pretty print indents by 4 spaces as Unity does.</summary>
-		public static string ToJson(object obj, bool prettyPrint)
 		{
 			if (obj == null)
 			{
@@ -31,37 +26,12 @@ namespace UnityEngine
 			}
 			CheckObjectType(obj.GetType());
 			MemoryStream ms = new MemoryStream();
-			JsonWriterOptions options = new JsonWriterOptions { Indented = prettyPrint, IndentSize = 4, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+			JsonWriterOptions options = new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 			using (Utf8JsonWriter w = new Utf8JsonWriter(ms, options))
 			{
 				WriteObject(w, obj.GetType(), obj, 0);
 			}
 			return Encoding.UTF8.GetString(ms.ToArray());
-		}
-
-		public static T FromJson<T>(string json)
-		{
-			return (T)FromJson(json, typeof(T));
-		}
-
-		/// <summary>A new instance (field initializers run) with the fields the JSON names set; null for "" or null.</summary>
-		public static object FromJson(string json, Type type)
-		{
-			if (string.IsNullOrEmpty(json))
-			{
-				return null;
-			}
-			if (typeof(Object).IsAssignableFrom(type))
-			{
-				throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-			}
-			CheckObjectType(type);
-			object obj = Create(type);
-			using (JsonDocument doc = JsonDocument.Parse(json))
-			{
-				ReadObject(Root(doc), type, obj, 0);
-			}
-			return obj;
 		}
 
 		/// <summary>Sets the target's fields the JSON names (a MonoBehaviour too); other fields keep their values.</summary>

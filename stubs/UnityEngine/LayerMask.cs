@@ -17,35 +17,10 @@ namespace UnityEngine
 			names[8] = "Field";
 		}
 
-		public int value;
-
-		public static implicit operator int(LayerMask mask) { return mask.value; }
-		public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
-
 		/// <summary>-1 for a name not in the table.</summary>
 		public static int NameToLayer(string layerName)
 		{
 			return layerName == null ? -1 : Array.IndexOf(names, layerName);
-		}
-
-		/// <summary>"" for an unnamed layer.</summary>
-		public static string LayerToName(int layer)
-		{
-			return layer >= 0 && layer < 32 && names[layer] != null ? names[layer] : "";
-		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames)
-			{
-				int l = NameToLayer(n);
-				if (l >= 0)
-				{
-					mask |= 1 << l;
-				}
-			}
-			return mask;
 		}
 	}
 

@@ -36,11 +36,6 @@ namespace UnityEngine
 			return !(a == b);
 		}
 
-		public static implicit operator bool(Object o)
-		{
-			return !IsNull(o);
-		}
-
 		public override bool Equals(object other)
 		{
 			if (other == null)
@@ -67,29 +62,9 @@ namespace UnityEngine
 			return o;
 		}
 
-		public static Object Instantiate(Object original)
-		{
-			return Cloner.Clone(original, null, false);
-		}
-
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Cloner.Clone(original, parent, false);
-		}
-
-		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
-		{
-			return Cloner.Clone(original, parent, worldPositionStays);
-		}
-
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			return (T)Cloner.Clone(original, null, false);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)Cloner.Clone(original, parent, false);
 		}
 
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
@@ -136,12 +111,6 @@ namespace UnityEngine
 				}
 			}
 			return list.ToArray();
-		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			T[] all = FindObjectsOfType<T>();
-			return all.Length > 0 ? all[0] : null;
 		}
 
 		/// <summary>Keeps the object's root alive across scene loads.</summary>

@@ -5,11 +5,6 @@ namespace UnityEngine
 	{
 		static System.Random rng = new System.Random();
 
-		public static void InitState(int seed)
-		{
-			rng = new System.Random(seed);
-		}
-
 		/// <summary>In [0, 1], both ends included.</summary>
 		public static float value
 		{

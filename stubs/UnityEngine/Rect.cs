@@ -1,7 +1,4 @@
 // Stand-in for the Unity engine: a 2D rectangle (x, y is its minimum corner).
-using System;
-using System.Globalization;
-
 namespace UnityEngine
 {
 	public struct Rect
@@ -19,49 +16,9 @@ namespace UnityEngine
 			this.height = height;
 		}
 
-		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y)
-		{
-		}
-
-		public Vector2 position
-		{
-			get { return new Vector2(x, y); }
-			set { x = value.x; y = value.y; }
-		}
-
 		public Vector2 size
 		{
 			get { return new Vector2(width, height); }
-			set { width = value.x; height = value.y; }
-		}
-
-		public Vector2 center
-		{
-			get { return new Vector2(x + width / 2f, y + height / 2f); }
-			set { x = value.x - width / 2f; y = value.y - height / 2f; }
-		}
-
-		public Vector2 min { get { return new Vector2(xMin, yMin); } }
-		public Vector2 max { get { return new Vector2(xMax, yMax); } }
-		public float xMin { get { return Math.Min(x, x + width); } }
-		public float xMax { get { return Math.Max(x, x + width); } }
-		public float yMin { get { return Math.Min(y, y + height); } }
-		public float yMax { get { return Math.Max(y, y + height); } }
-
-		/// <summary>Min edges inclusive, max edges exclusive, as in Unity.</summary>
-		public bool Contains(Vector2 point)
-		{
-			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
-		public bool Contains(Vector3 point)
-		{
-			return Contains(new Vector2(point.x, point.y));
-		}
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
 		}
 	}
 }

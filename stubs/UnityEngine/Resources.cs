@@ -20,9 +20,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 
-		/// <summary>The Resources folder; when null it is found by walking up from the current directory, then from the program's folder.</summary>
-		public static string root;
-
 		public static Object Load(string path)
 		{
 			return Load(path, typeof(Object));
@@ -84,12 +81,9 @@ namespace UnityEngine
 			loaded.Clear();
 		}
 
+		/// <summary>The Resources folder, found by walking up from the current directory, then from the program's folder.</summary>
 		static string FindRoot()
 		{
-			if (root != null)
-			{
-				return root;
-			}
 			foreach (string start in new string[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
 			{
 				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)

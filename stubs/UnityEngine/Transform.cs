@@ -11,7 +11,6 @@ namespace UnityEngine
 		internal readonly List<Transform> children = new List<Transform>();
 		Vector3 _localPosition;
 		Vector3 _localScale = new Vector3(1f, 1f, 1f);
-		Vector3 _localEulerAngles;
 
 		public Vector3 localPosition
 		{
@@ -25,13 +24,6 @@ namespace UnityEngine
 			set { _localScale = value; }
 		}
 
-		/// <summary>Stored only: the stand-in does no rotation maths.</summary>
-		public Vector3 localEulerAngles
-		{
-			get { return _localEulerAngles; }
-			set { _localEulerAngles = value; }
-		}
-
 		internal Transform()
 		{
 		}
@@ -39,7 +31,6 @@ namespace UnityEngine
 		public Transform parent
 		{
 			get { return _parent; }
-			set { SetParent(value, true); }
 		}
 
 		public Transform root
@@ -60,25 +51,6 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator()
 		{
 			return children.ToArray().GetEnumerator();
-		}
-
-		public int GetSiblingIndex()
-		{
-			return _parent == null ? 0 : _parent.children.IndexOf(this);
-		}
-
-		public void SetAsLastSibling()
-		{
-			if (_parent != null)
-			{
-				_parent.children.Remove(this);
-				_parent.children.Add(this);
-			}
-		}
-
-		public void SetParent(Transform parent)
-		{
-			SetParent(parent, true);
 		}
 
 		/// <summary>Moves under parent; worldPositionStays keeps the world position and scale.</summary>
@@ -142,11 +114,6 @@ namespace UnityEngine
 		}
 
 		/// <summary>Directions ignore position and scale; with no rotation they are unchanged.</summary>
-		public Vector3 TransformDirection(Vector3 d)
-		{
-			return d;
-		}
-
 		public Vector3 InverseTransformDirection(Vector3 d)
 		{
 			return d;
@@ -192,7 +159,6 @@ namespace UnityEngine
 		public Vector2 pivot
 		{
 			get { return _pivot; }
-			set { _pivot = value; }
 		}
 
 		public Vector2 sizeDelta

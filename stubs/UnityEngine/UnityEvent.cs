@@ -6,15 +6,12 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
 	public class UnityEvent
 	{
 		readonly List<UnityAction> calls = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { calls.Add(call); }
-		public void RemoveListener(UnityAction call) { calls.Remove(call); }
-		public void RemoveAllListeners() { calls.Clear(); }
 
 		/// <summary>Calls the listeners present when it starts, in order.</summary>
 		public void Invoke()
@@ -22,40 +19,6 @@ namespace UnityEngine.Events
 			foreach (UnityAction call in calls.ToArray())
 			{
 				call();
-			}
-		}
-	}
-
-	public class UnityEvent<T0>
-	{
-		readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
-
-		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-		public void RemoveAllListeners() { calls.Clear(); }
-
-		public void Invoke(T0 arg0)
-		{
-			foreach (UnityAction<T0> call in calls.ToArray())
-			{
-				call(arg0);
-			}
-		}
-	}
-
-	public class UnityEvent<T0, T1>
-	{
-		readonly List<UnityAction<T0, T1>> calls = new List<UnityAction<T0, T1>>();
-
-		public void AddListener(UnityAction<T0, T1> call) { calls.Add(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { calls.Remove(call); }
-		public void RemoveAllListeners() { calls.Clear(); }
-
-		public void Invoke(T0 arg0, T1 arg1)
-		{
-			foreach (UnityAction<T0, T1> call in calls.ToArray())
-			{
-				call(arg0, arg1);
 			}
 		}
 	}
