@@ -34,13 +34,24 @@ public class CookingTests : GameTest
 		store.plates[ plate ].wait_chara = customer_id;
 	}
 
-	/// <summary>The wagon scene (re)loaded on the data set up, with the cooking field opened from the work button.</summary>
-	static FieldCooking Open()
+	/// <summary>
+	/// The wagon scene (re)loaded on the data set up, with the cooking field opened: by a tap on the
+	/// bottom bar's work button once the wagon has arrived, or at once as the button does.
+	/// </summary>
+	static FieldCooking Open( bool tap = false )
 	{
-		StartWagon( 0.05f );
-		FieldCooking field = (FieldCooking)UI.OpenWorkField( UIBottomContents.WorkType.Cooking );
+		if( tap )
+		{
+			StartWagon();
+			Tap( UI.GetUIBottomContents().transform.Find( "Controller/Work/Cooking" ).position );
+		}
+		else
+		{
+			StartWagon( 0.05f );
+			UI.OpenWorkField( UIBottomContents.WorkType.Cooking );
+		}
 		Run( 1.5f );
-		return field;
+		return (FieldCooking)UI.GetField();
 	}
 
 	/// <summary>The crepe's bake (and, with burn, its keeping) time passes.</summary>
@@ -53,7 +64,7 @@ public class CookingTests : GameTest
 	[Fact]
 	public void Bake_top_serve_trash_and_close_through_touches()
 	{
-		FieldCooking field = Open();
+		FieldCooking field = Open( true );
 		Assert.Same( field, UI.GetField() );
 		Crepe[] crepes = field.GetCrepes();
 		Data.StoreData.Crepe plate1 = store.plates[ 0 ].cook_crepe, plate2 = store.plates[ 1 ].cook_crepe;
