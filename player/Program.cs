@@ -66,11 +66,14 @@ public static class Program
   --resume-at N     send OnApplicationPause(false) at N seconds (the paused span counts as time away)
   --back-at N       press the back key (Escape) at N seconds
   --quit-at N       quit the application at N seconds
+  --tap X,Y@N       tap the screen at pixel X,Y (from the bottom left of a 640x1136 screen) at N
+                    seconds; may be given more than once
   --android         run as the Android platform";
 
 	public static int Main( string[] args )
 	{
 		string dir = "save";
+		var taps = new System.Collections.Generic.List<(Vector3 at, float t)>();
 		float seconds = 60f, dt = 0.05f, every = -1f, pause_at = -1f, resume_at = -1f, back_at = -1f, quit_at = -1f;
 		for( int i = 0; i < args.Length; ++i )
 		{
@@ -84,6 +87,10 @@ public static class Program
 				case "--resume-at": resume_at = Number( args[ ++i ] ); break;
 				case "--back-at": back_at = Number( args[ ++i ] ); break;
 				case "--quit-at": quit_at = Number( args[ ++i ] ); break;
+				case "--tap":
+					string[] tap = args[ ++i ].Split( '@', ',' );
+					taps.Add( ( new Vector3( Number( tap[ 0 ] ), Number( tap[ 1 ] ) ), Number( tap[ 2 ] ) ) );
+					break;
 				case "--android": Application.platform = RuntimePlatform.Android; break;
 				default: Console.WriteLine( Usage ); return args[ i ] == "--help" ? 0 : 2;
 			}
@@ -115,6 +122,11 @@ public static class Program
 			}
 			if( f == Frame( quit_at, dt ) ) Application.Quit();
 			Input.SetKey( KeyCode.Escape, f == Frame( back_at, dt ) );
+			foreach( var tap in taps )
+			{
+				// Pressed on one frame, released on the next.
+				if( f == Frame( tap.t, dt ) || f == Frame( tap.t, dt ) + 1 ) Input.SetMouse( tap.at, f == Frame( tap.t, dt ) );
+			}
 			if( !Host.running ) break;
 			if( paused ) continue;
 			Host.Step( dt );
@@ -150,6 +162,8 @@ public static class Program
 	{
 		Data data = Data.Init();
 		Console.WriteLine( $"== {t:F0} s: coins {data.coin}, total coins {data.total_coin}, main dog {data.main_id}, store {data.main_area}, running time {data.running_time} s" );
+		if( !Manager.IsRunning() ) Console.WriteLine( UIMission.IsOpen() ? "  paused: a mission popup waits for a tap" : "  paused" );
+		if( UI.GetField() != null ) Console.WriteLine( $"  open field: {UI.GetField().type}" );
 		for( int a = 0; a < data.store_data.Length; ++a )
 		{
 			Data.StoreData store = data.store_data[ a ];
