@@ -17,11 +17,11 @@ public static class CrepeManager
 	/// The customer last served (CustomerManager.FixCrepeConfirmCustomer), for GiftCrepe.
 	/// </summary>
 	public static int served_customer = -1;
-	private static readonly long origin = DateTime.Now.Ticks;
+	private static long origin = DateTime.Now.Ticks;
 
 	/// <summary>
-	/// The crepes' clock in DateTime ticks: the wall clock at start, run on by the loop's time
-	/// (Time.time), so baking follows the frames the game runs.
+	/// The crepes' clock in DateTime ticks: the wall clock at start (or the latest step saved, if
+	/// later), run on by the loop's time (Time.time), so baking follows the frames the game runs.
 	/// </summary>
 	private static long Now()
 	{
@@ -35,6 +35,15 @@ public static class CrepeManager
 	{
 		CrepeManager.data = data;
 		CrepeManager.store = store;
+		// A run stepped faster than the wall clock saves step times ahead of it; the clock goes on
+		// from there, else a saved crepe would wait out that lead.
+		foreach (var s in data.store_data)
+		{
+			foreach (var plate in s.plates)
+			{
+				origin = Math.Max(origin, plate.cook_crepe.start_time - (long)(Time.time * TimeSpan.TicksPerSecond));
+			}
+		}
 	}
 
 	/// <summary>

@@ -103,6 +103,9 @@ public class JobsTests : GameTest
 		Tap( field.transform.Find( "Background/Bg/plus_button" ).position );
 		Run( 1.5f );
 		FieldJobsPlus plus = field.jobs_plus;
+		// The hire screen covers the jobs field: its plus button takes no second press.
+		Tap( field.transform.Find( "Background/Bg/plus_button" ).position );
+		Assert.Same( plus, field.jobs_plus );
 		Assert.Equal( 5, plus.current_worker_count );
 		Assert.False( plus.transform.Find( "ok_button" ).GetComponent<BoxCollider2D>().enabled );
 		CharacterJobsPlus six = plus.GetComponentsInChildren<CharacterJobsPlus>().First( a => a.id == 6 );

@@ -28,7 +28,8 @@ public class MissionTests : GameTest
 	public void The_list_shows_check_marks_selects_items_and_closes()
 	{
 		m.data.SetMissionAchievement( Category.Earnings, 1 );
-		Find( "UIBottomContents" ).Find( "mission_button" ).GetComponent<TouchEvent>().ClickUp.Invoke();
+		Run( 6f );
+		Tap( Find( "UIBottomContents" ).Find( "mission_button" ).position );
 		Run( 1.5f );
 		Assert.False( ScreenTouchable( m ) );
 

@@ -147,6 +147,20 @@ public class WorkTests : GameTest
 	}
 
 	[Fact]
+	public void A_crepe_saved_ahead_of_the_wall_clock_bakes_on_after_a_restart()
+	{
+		// As a run stepped faster than the wall clock leaves it.
+		Scene( () => { } );
+		CrepeManager.Baking( data.store_data[ 0 ].plates[ 0 ].cook_crepe, 5 );
+		data.store_data[ 0 ].plates[ 0 ].cook_crepe.start_time += 60 * TimeSpan.TicksPerSecond;
+		data.Save();
+		Host.Reset();
+		FreshProcess();
+		StartWagon( 8f );
+		Assert.Equal( Data.StoreData.Crepe.eState.BAKED, Data.Init().store_data[ 0 ].plates[ 0 ].cook_crepe.state );
+	}
+
+	[Fact]
 	public void With_the_fridge_empty_the_cook_harvests_and_fills_the_fridge_on_return()
 	{
 		Scene( () => Hire( HARVEST, 1, 0, 0 ) );
