@@ -1,3 +1,4 @@
+// Stand-in for the native ad plugin (WebMediator, its C# face): no ads are shown.
 using System.Collections.Generic;
 using UnityEngine;
 
