@@ -713,9 +713,15 @@ public class Data : MonoBehaviour
 		worker[chara_id].place = place;
 	}
 
+	/// <summary>
+	/// A worker hired to a store (WORK_AREA) is at it (VISIT_AREA) once it is no longer preparing.
+	/// </summary>
 	public void SetPreparing(int chara_id, bool preparing)
 	{
 		worker[chara_id].preparing = preparing;
+		if (!preparing && worker[chara_id].place == ePlace.WORK_AREA) {
+			worker[chara_id].place = ePlace.VISIT_AREA;
+		}
 	}
 
 	public void AddCharacterHunger(int chara_id, int value)

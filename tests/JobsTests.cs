@@ -127,10 +127,13 @@ public class JobsTests : GameTest
 		Assert.Equal( "Area_1", field.dogs.Find( a => a.id == 6 ).territory.name );
 		Assert.True( plus == null );
 
-		// Preparing until the field closes; the app leaving with the field open clears it too.
+		// Preparing until the field closes (the app leaving with the field open closes it too);
+		// then it is at its store and the ticks give it work.
 		Assert.True( data.worker[ 6 ].preparing );
+		Assert.Equal( Data.ePlace.WORK_AREA, data.worker[ 6 ].place );
 		Host.SendApplicationPause( true );
 		Assert.False( data.worker[ 6 ].preparing );
+		Assert.Equal( Data.ePlace.VISIT_AREA, data.worker[ 6 ].place );
 	}
 
 	[Fact]
