@@ -121,6 +121,29 @@ public class Field : Manager
 		CompletedOpen(true);
 	}
 
+	/// <summary>
+	/// A screen to pick a dog from (hiring, lead change): the main dog stands in FieldOutside,
+	/// the dogs to pick from in slots five a row from the top left.
+	/// </summary>
+	protected Territory PickTerritory()
+	{
+		Territory territory = GetTerritory(Territory.Type.FieldOutside);
+		main_dog.SetTerritory(territory);
+		Utils.SetPosition(main_dog.transform, territory.transform.localPosition);
+		main_dog.FieldCookingMask();
+		return territory;
+	}
+
+	protected void PickSlot(Character c, Territory territory, int slot)
+	{
+		Clothes.Set clothes = data.worker[c.id].clothes;
+		c.AddClothesHead(clothes.head);
+		c.AddClothesTops(clothes.tops);
+		c.AddClothesBottoms(clothes.bottoms);
+		c.SetTerritory(territory);
+		Utils.SetPosition(c.transform, new Vector2(-1.6f + 0.8f * (slot % 5), 1.4f - 1.0f * (slot / 5)));
+	}
+
 	/// <summary>Called once the field's territories are set; the base has nothing to place.</summary>
 	protected virtual void Post()
 	{

@@ -7,11 +7,6 @@ using UnityEngine;
 /// </summary>
 public class FieldJobsPlus : Field
 {
-	/// <summary>Where the candidates stand in the field: five a row from the first slot.</summary>
-	private static readonly Vector2 FirstSlot = new Vector2(-1.6f, 1.4f);
-	private static readonly Vector2 SlotStep = new Vector2(0.8f, -1.0f);
-	private const int SlotsPerRow = 5;
-
 	/// <summary>The candidate picked.</summary>
 	public CharacterJobsPlus current_dog;
 	/// <summary>Workers hired so far; the price of the next one depends on it.</summary>
@@ -36,19 +31,11 @@ public class FieldJobsPlus : Field
 	/// </summary>
 	protected override void Post()
 	{
-		Territory territory = GetTerritory(Territory.Type.FieldOutside);
-		main_dog.SetTerritory(territory);
-		Utils.SetPosition(main_dog.transform, territory.transform.localPosition);
-		main_dog.FieldCookingMask();
+		Territory territory = PickTerritory();
 
 		for (int i = 0; i < unused.Count; i++) {
 			CharacterJobsPlus c = CharacterJobsPlus.CreateJobsPlus(this, Character.Type.Dog, unused[i]);
-			Clothes.Set clothes = data.worker[c.id].clothes;
-			c.AddClothesHead(clothes.head);
-			c.AddClothesTops(clothes.tops);
-			c.AddClothesBottoms(clothes.bottoms);
-			c.SetTerritory(territory);
-			Utils.SetPosition(c.transform, FirstSlot + new Vector2(SlotStep.x * (i % SlotsPerRow), SlotStep.y * (i / SlotsPerRow)));
+			PickSlot(c, territory, i);
 			c.CorrectZPos();
 			c.FieldCookingMask();
 			c.SetGraphics();

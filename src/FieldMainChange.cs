@@ -7,11 +7,6 @@ using UnityEngine;
 /// </summary>
 public class FieldMainChange : Field
 {
-	/// <summary>Where the workers stand in the field: five a row from the first slot.</summary>
-	private static readonly Vector2 FirstSlot = new Vector2(-1.6f, 1.4f);
-	private static readonly Vector2 SlotStep = new Vector2(0.8f, -1.0f);
-	private const int SlotsPerRow = 5;
-
 	private FieldJobs jobs;
 	private ButtonObject cancel_button;
 
@@ -23,21 +18,13 @@ public class FieldMainChange : Field
 
 	protected override void Post()
 	{
-		Territory territory = GetTerritory(Territory.Type.FieldOutside);
-		main_dog.SetTerritory(territory);
-		Utils.SetPosition(main_dog.transform, territory.transform.localPosition);
-		main_dog.FieldCookingMask();
+		Territory territory = PickTerritory();
 
 		int slot = 0;
 		for (int i = 0; i < data.store_data.Length; i++) {
 			foreach (int id in data.store_data[i].visit_parttimer) {
 				Character c = Character.Create(this, Character.Type.Dog, id);
-				Clothes.Set clothes = data.worker[id].clothes;
-				c.AddClothesHead(clothes.head);
-				c.AddClothesTops(clothes.tops);
-				c.AddClothesBottoms(clothes.bottoms);
-				c.SetTerritory(territory);
-				Utils.SetPosition(c.transform, FirstSlot + new Vector2(SlotStep.x * (slot % SlotsPerRow), SlotStep.y * (slot / SlotsPerRow)));
+				PickSlot(c, territory, slot);
 				c.FieldCookingMask();
 				c.SetGraphics();
 				c.touch.SetUseDrag(false);
