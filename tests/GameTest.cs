@@ -26,10 +26,13 @@ public abstract class GameTest : IDisposable
 		WagonScene.Register();
 	}
 
+	/// <summary>A test fails on any exception the game code threw into the engine (which logs it and goes on).</summary>
 	public void Dispose()
 	{
+		Exception[] thrown = Host.exceptions.ToArray();
 		Host.Reset();
 		if( Directory.Exists( dir ) ) Directory.Delete( dir, true );
+		Assert.Empty( thrown );
 	}
 
 	protected static void Run( float seconds, float dt = 0.05f )

@@ -3,14 +3,14 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
 	/// <summary>
 	/// The player loop. The host calls Step(dt) once a frame; messages (Awake, OnEnable, Start, Update,
 	/// LateUpdate, OnDisable, OnDestroy, ...) are found by name on each component's runtime type.
-	/// Exceptions thrown by game code propagate out of the call that ran it.
+	/// As in Unity, an exception thrown by a message, a coroutine step or SendMessage is logged with its
+	/// stack to stderr, and the frame goes on with the next component.
 	/// </summary>
 	public static class Host
 	{
@@ -22,6 +22,9 @@ namespace UnityEngine
 		static string pending_scene;
 		static bool in_frame;
 		internal static int suspend;  // >0 while Instantiate builds a clone: no messages yet
+
+		/// <summary>The exceptions logged since the last Reset.</summary>
+		public static readonly List<Exception> exceptions = new List<Exception>();
 
 		/// <summary>True until Application.Quit.</summary>
 		public static bool running { get; private set; } = true;
@@ -129,6 +132,7 @@ namespace UnityEngine
 			suspend = 0;
 			Resources.Clear();
 			Time.Reset();
+			exceptions.Clear();
 		}
 
 		static void DoLoadScene(string name)
@@ -268,7 +272,7 @@ namespace UnityEngine
 			return found;
 		}
 
-		/// <summary>Invokes by reflection, rethrowing the game code's own exception.</summary>
+		/// <summary>Invokes by reflection; the game code's own exception is logged (null is returned).</summary>
 		internal static object Call(object target, MethodInfo m, object[] args)
 		{
 			try
@@ -277,9 +281,15 @@ namespace UnityEngine
 			}
 			catch (TargetInvocationException e)
 			{
-				ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-				throw;
+				LogException(e.InnerException);
+				return null;
 			}
+		}
+
+		static void LogException(Exception e)
+		{
+			exceptions.Add(e);
+			Console.Error.WriteLine(e);
 		}
 
 		// ---- destroy ----
@@ -436,6 +446,10 @@ namespace UnityEngine
 			try
 			{
 				more = co.routine.MoveNext();
+			}
+			catch (Exception e)
+			{
+				LogException(e);
 			}
 			finally
 			{
