@@ -437,6 +437,7 @@ public class Crepe : Food
         {
             Complete(type);
             CrepeManager.Complete(this.data, type);
+            Tutorial.SetMissionAchieved(Data.MissionData.CategoryType.MakeCrepe, 2);
         }
     }
 
@@ -492,6 +493,7 @@ public class Crepe : Food
         {
             Baking(5);
             CrepeManager.Baking(data, 5);
+            Tutorial.SetMissionAchieved(Data.MissionData.CategoryType.MakeCrepe, 0);
         }
 	}
 

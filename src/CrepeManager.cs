@@ -60,6 +60,7 @@ public static class CrepeManager
 	/// <summary>
 	/// Moves the store's plates on by time: BAKING to BAKED when the time is up, BAKED to BURNT
 	/// BURNT_TIME seconds later. While the time away is simulated, each call counts as a second.
+	/// A crepe of the wagon's store baked while the cooking field is open is MakeCrepe item 1.
 	/// </summary>
 	public static void Monitoring(Data.StoreData store)
 	{
@@ -76,6 +77,9 @@ public static class CrepeManager
 				crepe.start_time = crepe.GetLimit();
 				crepe.limit = BURNT_TIME;
 				SetState(crepe, Data.StoreData.Crepe.eState.BAKED);
+				if (store == CrepeManager.store && UI.GetField() is FieldCooking) {
+					Tutorial.SetMissionAchieved(Data.MissionData.CategoryType.MakeCrepe, 1);
+				}
 			}
 			if (crepe.state == Data.StoreData.Crepe.eState.BAKED && now >= crepe.GetLimit())
 			{

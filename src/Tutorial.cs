@@ -20,14 +20,10 @@ public static class Tutorial
 	}
 
 	/// <summary>
-	/// Whether the mission category counts as achieved (gates food dragging for MakeCrepe).
+	/// Whether the mission item is achieved; without an item, the category's first (for MakeCrepe,
+	/// the first bake by hand, which opens food dragging).
 	/// </summary>
-	public static bool IsAchieved(Data.MissionData.CategoryType category)
-	{
-		return Array.TrueForAll(m.data.mission[(int)category].achievement, a => a == 1);
-	}
-
-	public static bool IsAchieved(Data.MissionData.CategoryType category, int item_id)
+	public static bool IsAchieved(Data.MissionData.CategoryType category, int item_id = 0)
 	{
 		return m.data.MissionAchievement(category, item_id) == 1;
 	}
@@ -39,10 +35,13 @@ public static class Tutorial
 
 	/// <summary>
 	/// Records the item achieved and saves, and shows its Completed banner; true when it was not
-	/// achieved before.
+	/// achieved before. A tutorial item counts only once the one before it is achieved.
 	/// </summary>
 	public static bool SetMissionAchieved(Data.MissionData.CategoryType category, int item_id)
 	{
+		if (category == TutorialCategory && item_id > 0 && !IsAchieved(category, item_id - 1)) {
+			return false;
+		}
 		if (!m.data.SetMissionAchievement(category, item_id)) {
 			return false;
 		}
@@ -55,13 +54,13 @@ public static class Tutorial
 	private const Data.MissionData.CategoryType TutorialCategory = Data.MissionData.CategoryType.MakeCrepe;
 
 	/// <summary>
-	/// After a Completed banner: the tutorial finished when its last mission was the one done,
-	/// else the pickup of the tutorial's next mission.
+	/// After a Completed banner has slid away: the tutorial finished when its last mission was the
+	/// one done, else the pickup of the tutorial's next mission.
 	/// </summary>
 	private static void CompletedClosed(Data.MissionData.CategoryType category, int item_id)
 	{
 		Closed(category, item_id);
-		if (category == TutorialCategory && IsAchieved(TutorialCategory)) {
+		if (category == TutorialCategory && Array.IndexOf(m.data.mission[(int)TutorialCategory].achievement, 0) < 0) {
 			// The finished screen pauses the game; its end resumes it.
 			UIMission.TutorialFinished(m, (c, i) => Manager.Resume());
 		} else {

@@ -444,12 +444,8 @@ public class UIMission : MonoBehaviour
             touch.SetEnabled(false);
             Manager.Resume();
             // This branch assumes touch was assigned. That happens only in the last Running stage
-            // of UpdateCompleted.
+            // of UpdateCompleted. closed_callback runs once the banner has slid away.
             Utils.Play(anim, CloseCompleteAnim, 1.0f, 0);
-            if (closed_callback != null)
-            {
-                closed_callback(category_id, item_id);
-            }
         }
 
         // The Completed and TutorialFinished flows pause the BGM, so closing must always resume
@@ -791,6 +787,10 @@ public class UIMission : MonoBehaviour
             if (Utils.MoveTowards(transform, new Vector2(transform.localPosition.x, CompleteStartY), 0.1f))
             {
                 Cleanup();
+                if (closed_callback != null)
+                {
+                    closed_callback(category_id, item_id);
+                }
             }
         }
     }

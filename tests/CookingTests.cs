@@ -107,6 +107,54 @@ public class CookingTests : GameTest
 		Assert.Equal( Character.State.CrepeBuy, customer.state );
 	}
 
+	/// <summary>Taps the Completed banner once it waits for it, and runs on while it slides away.</summary>
+	static void TapBannerAway( float slide )
+	{
+		Run( 4.5f );
+		Tap( GameObject.Find( "UIMissionComplete" ).transform.position );
+		Run( slide );
+	}
+
+	/// <summary>
+	/// The crepe-making tutorial of a new game: no food drags before the first bake by a tap (item 0);
+	/// the crepe bakes while its banner is up (item 1); topped by a drag (item 2). Once a banner has
+	/// slid away the next pickup opens, after the last the tutorial-finished screen.
+	/// </summary>
+	[Fact]
+	public void The_crepe_tutorial_is_learnt_by_baking_and_topping_by_hand()
+	{
+		Array.Clear( data.mission[ (int)Data.MissionData.CategoryType.MakeCrepe ].achievement );
+		FieldCooking field = Open( true );
+		Crepe[] crepes = field.GetCrepes();
+		Data.StoreData.Crepe plate1 = store.plates[ 0 ].cook_crepe;
+		Transform food = field.transform.Find( "Fridge/Food_1" );
+		Vector3 home = food.position;
+		Pointer( home, true );
+		Pointer( crepes[ 0 ].transform.position, true );
+		Assert.Equal( home, food.position );
+		Pointer( crepes[ 0 ].transform.position, false );
+
+		Tap( crepes[ 0 ].transform.position );
+		Assert.Equal( 1, data.MissionAchievement( Data.MissionData.CategoryType.MakeCrepe, 0 ) );
+		Assert.Equal( UIMission.Type.Completed, UIMission.MissionType() );
+		TapBannerAway( 2f );
+		Assert.Equal( Data.StoreData.Crepe.eState.BAKED, plate1.state );
+		Assert.Equal( 1, data.MissionAchievement( Data.MissionData.CategoryType.MakeCrepe, 1 ) );
+		TapBannerAway( 5f );
+		Assert.Equal( UIMission.Type.Pickup, UIMission.MissionType() );
+		Run( 3f );
+		Tap( GameObject.Find( "UIMissionPickup" ).transform.Find( "outline_bottom/close_button" ).position );
+		Run( 1.5f );
+
+		Drag( food.position, crepes[ 0 ].transform.position );
+		Assert.Equal( Data.StoreData.Crepe.eState.COMPLETE, plate1.state );
+		Assert.Equal( 1, data.MissionAchievement( Data.MissionData.CategoryType.MakeCrepe, 2 ) );
+		TapBannerAway( 2f );
+		Assert.Equal( UIMission.Type.Completed, UIMission.MissionType() );
+		Run( 3.5f );
+		Assert.Equal( UIMission.Type.TutorialFinished, UIMission.MissionType() );
+	}
+
 	/// <summary>Worker 1 cooking at plate 2, with strawberry crepes ready on the given plates.</summary>
 	void WorkerWithCrepes( params int[] plates )
 	{
