@@ -68,12 +68,16 @@ public static class Program
   --quit-at N       quit the application at N seconds
   --tap X,Y@N       tap the screen at pixel X,Y (from the bottom left of a 640x1136 screen) at N
                     seconds; may be given more than once
+  --drag X1,Y1,X2,Y2@N
+                    press at pixel X1,Y1 at N seconds, move to X2,Y2 over four frames, release
+                    there; may be given more than once
+  --seed N          seed the random numbers (customers, harvests, ...), so that a run repeats
   --android         run as the Android platform";
 
 	public static int Main( string[] args )
 	{
 		string dir = "save";
-		var taps = new System.Collections.Generic.List<(Vector3 at, float t)>();
+		var touches = new System.Collections.Generic.List<(Vector3 from, Vector3 to, float t, int moves)>();
 		float seconds = 60f, dt = 0.05f, every = -1f, pause_at = -1f, resume_at = -1f, back_at = -1f, quit_at = -1f;
 		for( int i = 0; i < args.Length; ++i )
 		{
@@ -89,8 +93,14 @@ public static class Program
 				case "--quit-at": quit_at = Number( args[ ++i ] ); break;
 				case "--tap":
 					string[] tap = args[ ++i ].Split( '@', ',' );
-					taps.Add( ( new Vector3( Number( tap[ 0 ] ), Number( tap[ 1 ] ) ), Number( tap[ 2 ] ) ) );
+					Vector3 at = new Vector3( Number( tap[ 0 ] ), Number( tap[ 1 ] ) );
+					touches.Add( ( at, at, Number( tap[ 2 ] ), 0 ) );
 					break;
+				case "--drag":
+					string[] drag = args[ ++i ].Split( '@', ',' );
+					touches.Add( ( new Vector3( Number( drag[ 0 ] ), Number( drag[ 1 ] ) ), new Vector3( Number( drag[ 2 ] ), Number( drag[ 3 ] ) ), Number( drag[ 4 ] ), 4 ) );
+					break;
+				case "--seed": UnityEngine.Random.InitState( (int)Number( args[ ++i ] ) ); break;
 				case "--android": Application.platform = RuntimePlatform.Android; break;
 				default: Console.WriteLine( Usage ); return args[ i ] == "--help" ? 0 : 2;
 			}
@@ -122,10 +132,12 @@ public static class Program
 			}
 			if( f == Frame( quit_at, dt ) ) Application.Quit();
 			Input.SetKey( KeyCode.Escape, f == Frame( back_at, dt ) );
-			foreach( var tap in taps )
+			foreach( var touch in touches )
 			{
-				// Pressed on one frame, released on the next.
-				if( f == Frame( tap.t, dt ) || f == Frame( tap.t, dt ) + 1 ) Input.SetMouse( tap.at, f == Frame( tap.t, dt ) );
+				// Pressed on one frame, moved to the end point over the next ones (none for a tap),
+				// released there on the frame after.
+				int k = f - Frame( touch.t, dt );
+				if( k >= 0 && k <= touch.moves + 1 ) Input.SetMouse( Vector3.Lerp( touch.from, touch.to, k / Math.Max( touch.moves, 1f ) ), k <= touch.moves );
 			}
 			if( !Host.running ) break;
 			if( paused ) continue;
@@ -162,13 +174,14 @@ public static class Program
 	{
 		Data data = Data.Init();
 		Console.WriteLine( $"== {t:F0} s: coins {data.coin}, total coins {data.total_coin}, main dog {data.main_id}, store {data.main_area}, running time {data.running_time} s" );
-		if( !Manager.IsRunning() ) Console.WriteLine( UIMission.IsOpen() ? "  paused: a mission popup waits for a tap" : "  paused" );
+		if( !Manager.IsRunning() ) Console.WriteLine( UIMission.IsOpen() ? $"  paused: a mission popup ({UIMission.MissionType()}) waits for a tap" : "  paused" );
 		if( UI.GetField() != null ) Console.WriteLine( $"  open field: {UI.GetField().type}" );
 		for( int a = 0; a < data.store_data.Length; ++a )
 		{
 			Data.StoreData store = data.store_data[ a ];
 			if( store.reg != 1 ) continue;
 			Console.WriteLine( $"  store {(Data.AreaData.eArea)a}: workers [{string.Join( ", ", store.visit_parttimer )}], waiting customers {store.wait_customer.Count}, ordering {store.order_customer.Count}, stock sales {store.stock_sales}" );
+			Console.WriteLine( $"    fridge: [{string.Join( ", ", store.fridge.dishes.ConvertAll( d => $"{d.type} {d.count}" ) )}]" );
 			for( int p = 0; p < store.plates.Length; ++p )
 			{
 				Data.StoreData.Crepe crepe = store.plates[ p ].cook_crepe;

@@ -5,6 +5,12 @@ namespace UnityEngine
 	{
 		static System.Random rng = new System.Random();
 
+		/// <summary>Seeds the source: the same seed gives the same numbers.</summary>
+		public static void InitState(int seed)
+		{
+			rng = new System.Random(seed);
+		}
+
 		/// <summary>In [0, 1], both ends included.</summary>
 		public static float value
 		{
