@@ -910,7 +910,10 @@ public class ParttimeManager : MonoBehaviour
     {
         var topping = instance.data.store_data[(int)area_id].plates[plate_id].cook_crepe.food_type;
         var character = Manager.GetCharacter(Character.Type.Dog, chara_id);
-        character.SetState(Character.State.CrepeEating);
+        if (null != character)
+        {
+            character.SetState(Character.State.CrepeEating);
+        }
         if (Manager.IsCurrent(area_id, chara_id))
         {
             character.SetEatingCrepe(topping);

@@ -128,6 +128,25 @@ public class WorkTests : GameTest
 		Assert.Equal( ParttimeManager.eState.COOKING, data.worker[ 1 ].state );
 	}
 
+	/// <summary>
+	/// A TOWN cook (off screen) with a spare crepe and no orders cannot eat it there: tick after
+	/// tick the crepe stays on the plate, whether the cook keeps its plate or leaves it.
+	/// </summary>
+	[Fact]
+	public void An_off_screen_cook_with_a_spare_crepe_and_no_orders_leaves_it_on_the_plate()
+	{
+		Scene( () => Hire( TOWN, 1, 0, 10 ) );
+		Data.StoreData.Plate plate = data.store_data[ (int)TOWN ].plates[ 0 ];
+		for( int i = 0; i < 10; ++i )
+		{
+			data.worker[ 1 ].state = ParttimeManager.eState.COOKING;
+			plate.use_chara = 1;
+			plate.cook_crepe.state = Data.StoreData.Crepe.eState.COMPLETE;
+			m.parttime_mg.CheckParttimerReg();
+			Assert.Equal( Data.StoreData.Crepe.eState.COMPLETE, plate.cook_crepe.state );
+		}
+	}
+
 	[Fact]
 	public void Baking_skips_paused_time_and_counts_a_second_per_catch_up_tick()
 	{
