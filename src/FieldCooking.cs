@@ -343,7 +343,7 @@ public class FieldCooking : Field
 					if ( CustomerManager.CountCustomer( data.main_area ) == 0 )
 					{
 						// 注文者が居ない
-						if ( ParttimeManager.IsEatOK() )
+						if ( ParttimeManager.IsEatOK( area ) )
 						{
 							// 自分で処理しても良い(食べられる条件下)
 							GetCompleteCrepe( info );
@@ -1541,7 +1541,7 @@ public class FieldCooking : Field
 	private void EatOrWork()
 	{
 		// 注意したいこととして、残っているクレーププレートを食べ足りない人が2人以上出ないように注意する
-		if ( ParttimeManager.IsEatOK() )
+		if ( ParttimeManager.IsEatOK( area ) )
 		{
 		}
 	}

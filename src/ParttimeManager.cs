@@ -665,7 +665,7 @@ public class ParttimeManager : MonoBehaviour
             }
             else if (0 == order)
             {
-                if (IsEatOK())
+                if (IsEatOK(area_id))
                 {
                     EatCrepe(area_id, plate_id, chara_id);
                     return true;
@@ -2300,9 +2300,9 @@ public class ParttimeManager : MonoBehaviour
     /// The chance to eat a spare crepe shrinks with staff: 1/4 with three visitors, 1/3 with two,
     /// 1/2 otherwise. Random.Range with int arguments excludes the upper bound.
     /// </summary>
-    public static bool IsEatOK()
+    public static bool IsEatOK(Data.AreaData.eArea area_id)
     {
-        var worker_count = instance.data.store_data[(int)instance.data.main_area].visit_parttimer.Count;
+        var worker_count = instance.data.store_data[(int)area_id].visit_parttimer.Count;
         var percent = 0;
         if (worker_count == 3)
         {

@@ -84,6 +84,22 @@ public class StartTests : GameTest
 		Assert.False( Manager.IsRestart() );
 	}
 
+	/// <summary>The catch-up ticks run with no current area: a cook weighing a spare crepe asks its own store.</summary>
+	[Fact]
+	public void A_cook_with_a_spare_crepe_and_no_orders_gets_through_the_catch_up()
+	{
+		Manager m = StartWagon( 0f );
+		Hire( m.data, Data.AreaData.eArea.HARVEST, 1 ).state = ParttimeManager.eState.COOKING;
+		m.data.store_data[ 0 ].plates[ 0 ].cook_crepe.state = Data.StoreData.Crepe.eState.COMPLETE;
+		m.data.SetMissionAchievement( Data.MissionData.CategoryType.Lifework, 2 );
+		m.data.system_time -= 3600 * TimeSpan.TicksPerSecond;
+		m.data.Save();
+
+		m = Restart();
+		Assert.Equal( Data.AreaData.eArea.HARVEST, m.data.main_area );
+		Assert.True( Manager.IsRunning() );
+	}
+
 	[Theory]
 	[InlineData( 61, 0 )]
 	[InlineData( 700, 180 )]
