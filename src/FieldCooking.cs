@@ -174,7 +174,7 @@ public class FieldCooking : Field
 		int chara_id = data.store_data[(int)( area )].plates[ customer ].wait_chara;
 		CustomerInfo info = SearchCustomer( chara_id );
 
-		if (info.reserve)
+		if (info == null || info.reserve)
 		{
 			return false;
 		}

@@ -107,6 +107,17 @@ public class CookingTests : GameTest
 		Assert.Equal( Character.State.CrepeBuy, customer.state );
 	}
 
+	[Fact]
+	public void A_crepe_dropped_where_no_customer_waits_stays_on_its_plate()
+	{
+		store.plates[ 0 ].cook_crepe.state = Data.StoreData.Crepe.eState.COMPLETE;
+		FieldCooking field = Open();
+		int coin = data.coin;
+		Drag( field.GetCrepes()[ 0 ].transform.position, field.GetCustomers()[ 1 ].position );
+		Assert.Equal( Data.StoreData.Crepe.eState.COMPLETE, store.plates[ 0 ].cook_crepe.state );
+		Assert.Equal( coin, data.coin );
+	}
+
 	/// <summary>Worker 1 cooking at plate 2, with strawberry crepes ready on the given plates.</summary>
 	void WorkerWithCrepes( params int[] plates )
 	{
