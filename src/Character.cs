@@ -209,6 +209,11 @@ public class Character : Entity
 				case Target.Purpose.Plate_1:
 				case Target.Purpose.Plate_2:
 				case Target.Purpose.Plate_3:
+					// A part-timer reaching a plate cooks, as in the wagon scene (ArrivedWorker).
+					if (data.worker[id].state == ParttimeManager.eState.GO_COOKING)
+					{
+						ParttimeManager.SetState(id, ParttimeManager.eState.COOKING);
+					}
 					cooking.ArriveAtPlate(this);
 					break;
 				case Target.Purpose.Cooking:

@@ -166,6 +166,19 @@ public class CookingTests : GameTest
 		Assert.Single( Array.FindAll( store.plates, p => p.use_chara == 1 ) );
 	}
 
+	/// <summary>Back at plate 1 from serving, the worker finds its crepe burnt, trashes it and cooks again.</summary>
+	[Fact]
+	public void A_worker_that_trashed_a_burnt_crepe_cooks_again()
+	{
+		WorkerWithCrepes( 1 );
+		CarryingToCustomer( Open() );
+		Run( 2f );
+		store.plates[ 0 ].cook_crepe.state = Data.StoreData.Crepe.eState.BURNT;
+		Run( 5f );
+		Assert.Equal( ParttimeManager.eState.COOKING, data.worker[ 1 ].state );
+		Assert.Equal( Data.StoreData.Crepe.eState.BAKING, store.plates[ 0 ].cook_crepe.state );
+	}
+
 	/// <summary>
 	/// While the worker walks a crepe to customer 0, the player serves that customer: on arrival
 	/// the worker finds no one waiting for its food and, with no customer left, eats it.
