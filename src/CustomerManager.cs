@@ -193,22 +193,28 @@ public class CustomerManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The ordering customer who gets a crepe of food_type, or -1 when none waits for it. In the
-	/// cooking field a customer another worker already serves is passed over.
+	/// The ordering customer who gets a crepe of food_type: the first who wants it, or else the
+	/// first (as FixCrepe does); -1 when none waits. In the cooking field a customer another worker
+	/// already serves is passed over.
 	/// </summary>
 	public int ChooseCustomer(Data.AreaData.eArea area_id, Data.eFoodType food_type)
 	{
 		var field = UI.GetField() as FieldCooking;
+		int chosen = -1;
 		foreach (int customer_id in Store(area_id).order_customer)
 		{
 			var customer = GetCustomer(area_id, customer_id);
-			if (customer.request_food == food_type && GetCustomerWaitKitchenId(area_id, customer_id) != -1
+			if ((chosen == -1 || customer.request_food == food_type) && GetCustomerWaitKitchenId(area_id, customer_id) != -1
 				&& (field == null || field.IsFreeCustomer(customer_id)))
 			{
-				return customer_id;
+				chosen = customer_id;
+				if (customer.request_food == food_type)
+				{
+					break;
+				}
 			}
 		}
-		return -1;
+		return chosen;
 	}
 
 	/// <summary>

@@ -408,9 +408,8 @@ public class FieldCooking : Field
 	// ---------------
 	private void SetTargetCustomer( WorkerInfo worker )
 	{
-		// -1 from ChooseCustomer means nobody is waiting for this food type; with nobody waiting
-		// at all the worker eats the crepe, otherwise it waits at the entrance until a matching
-		// customer arrives.
+		// -1 from ChooseCustomer means no ordering customer is free to take it; with nobody waiting
+		// at all the worker eats the crepe, otherwise it waits at the entrance until one is.
 		int target_customer = m.customer_mg.ChooseCustomer( data.main_area, worker.crepe_food );
 
 		if ( target_customer == -1 )

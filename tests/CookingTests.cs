@@ -166,6 +166,19 @@ public class CookingTests : GameTest
 		Assert.Single( Array.FindAll( store.plates, p => p.use_chara == 1 ) );
 	}
 
+	/// <summary>A crepe of a food no one ordered goes to an ordering customer for 5 coins, as outside the field.</summary>
+	[Fact]
+	public void A_worker_takes_a_crepe_no_one_ordered_to_an_ordering_customer_for_5()
+	{
+		WorkerWithCrepes( 1 );
+		store.plates[ 1 ].cook_crepe.food_type = Data.eFoodType.GRAPE;
+		CarryingToCustomer( Open() );
+		int coin = data.coin;
+		Run( 2f );
+		Assert.Equal( coin + CustomerManager.DISLIKE_PRICE, data.coin );
+		Assert.DoesNotContain( 0, store.order_customer );
+	}
+
 	/// <summary>Back at plate 1 from serving, the worker finds its crepe burnt, trashes it and cooks again.</summary>
 	[Fact]
 	public void A_worker_that_trashed_a_burnt_crepe_cooks_again()
