@@ -25,13 +25,13 @@ public class Character : Entity
 	}
 
 	/// <summary>
-	/// Orders characters by y, lowest (front-most) first.
+	/// Orders characters by y, highest (back-most) first: SetPositionZ gives the first the furthest z.
 	/// </summary>
 	public class yComper : IComparer<Character>
 	{
 		public int Compare(Character a, Character b)
 		{
-			return a.transform.position.y.CompareTo(b.transform.position.y);
+			return b.transform.position.y.CompareTo(a.transform.position.y);
 		}
 	}
 

@@ -72,6 +72,19 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
+	public void Update_gives_the_dog_in_front_the_nearer_z()
+	{
+		StartWagon();
+		Hire( Data.Init(), Data.AreaData.eArea.HARVEST, 1 );
+		Manager m = StartWagon();
+		Character back = m.main_dog, front = m._getCharacter( Character.Type.Dog, 1 );
+		back.transform.localPosition = new Vector3( 0f, 0.3f );
+		front.transform.localPosition = new Vector3( 0f, -0.3f );
+		Host.Step( 0.05f );
+		Assert.True( front.transform.position.z < back.transform.position.z );
+	}
+
+	[Fact]
 	public void A_save_an_hour_old_runs_300_catch_up_ticks_on_start()
 	{
 		Manager m = StartWagon( 0f );
