@@ -25,13 +25,13 @@ public class Character : Entity
 	}
 
 	/// <summary>
-	/// Orders characters by y, lowest (front-most) first.
+	/// Orders characters by y, highest (back-most) first: SetPositionZ gives the first the furthest z.
 	/// </summary>
 	public class yComper : IComparer<Character>
 	{
 		public int Compare(Character a, Character b)
 		{
-			return a.transform.position.y.CompareTo(b.transform.position.y);
+			return b.transform.position.y.CompareTo(a.transform.position.y);
 		}
 	}
 
@@ -209,6 +209,11 @@ public class Character : Entity
 				case Target.Purpose.Plate_1:
 				case Target.Purpose.Plate_2:
 				case Target.Purpose.Plate_3:
+					// A part-timer reaching a plate cooks, as in the wagon scene (ArrivedWorker).
+					if (data.worker[id].state == ParttimeManager.eState.GO_COOKING)
+					{
+						ParttimeManager.SetState(id, ParttimeManager.eState.COOKING);
+					}
 					cooking.ArriveAtPlate(this);
 					break;
 				case Target.Purpose.Cooking:

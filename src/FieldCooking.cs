@@ -174,7 +174,7 @@ public class FieldCooking : Field
 		int chara_id = data.store_data[(int)( area )].plates[ customer ].wait_chara;
 		CustomerInfo info = SearchCustomer( chara_id );
 
-		if (info.reserve)
+		if (info == null || info.reserve)
 		{
 			return false;
 		}
@@ -343,7 +343,7 @@ public class FieldCooking : Field
 					if ( CustomerManager.CountCustomer( data.main_area ) == 0 )
 					{
 						// 注文者が居ない
-						if ( ParttimeManager.IsEatOK() )
+						if ( ParttimeManager.IsEatOK( area ) )
 						{
 							// 自分で処理しても良い(食べられる条件下)
 							GetCompleteCrepe( info );
@@ -408,9 +408,8 @@ public class FieldCooking : Field
 	// ---------------
 	private void SetTargetCustomer( WorkerInfo worker )
 	{
-		// -1 from ChooseCustomer means nobody is waiting for this food type; with nobody waiting
-		// at all the worker eats the crepe, otherwise it waits at the entrance until a matching
-		// customer arrives.
+		// -1 from ChooseCustomer means no ordering customer is free to take it; with nobody waiting
+		// at all the worker eats the crepe, otherwise it waits at the entrance until one is.
 		int target_customer = m.customer_mg.ChooseCustomer( data.main_area, worker.crepe_food );
 
 		if ( target_customer == -1 )
@@ -1541,7 +1540,7 @@ public class FieldCooking : Field
 	private void EatOrWork()
 	{
 		// 注意したいこととして、残っているクレーププレートを食べ足りない人が2人以上出ないように注意する
-		if ( ParttimeManager.IsEatOK() )
+		if ( ParttimeManager.IsEatOK( area ) )
 		{
 		}
 	}

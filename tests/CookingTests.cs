@@ -155,6 +155,18 @@ public class CookingTests : GameTest
 		Assert.Equal( UIMission.Type.TutorialFinished, UIMission.MissionType() );
 	}
 
+	/// <summary>A finished crepe dropped on a customer spot with no customer goes back to its plate.</summary>
+	[Fact]
+	public void A_crepe_dropped_where_no_customer_waits_stays_on_its_plate()
+	{
+		store.plates[ 0 ].cook_crepe.state = Data.StoreData.Crepe.eState.COMPLETE;
+		FieldCooking field = Open();
+		int coin = data.coin;
+		Drag( field.GetCrepes()[ 0 ].transform.position, field.GetCustomers()[ 1 ].position );
+		Assert.Equal( Data.StoreData.Crepe.eState.COMPLETE, store.plates[ 0 ].cook_crepe.state );
+		Assert.Equal( coin, data.coin );
+	}
+
 	/// <summary>Worker 1 cooking at plate 2, with strawberry crepes ready on the given plates.</summary>
 	void WorkerWithCrepes( params int[] plates )
 	{
@@ -201,6 +213,32 @@ public class CookingTests : GameTest
 		Assert.True( main.gameObject.activeSelf );
 		Assert.Equal( Character.State.Cooking, main.state );
 		Assert.Single( Array.FindAll( store.plates, p => p.use_chara == 1 ) );
+	}
+
+	/// <summary>A crepe of a food no one ordered goes to an ordering customer for 5 coins, as outside the field.</summary>
+	[Fact]
+	public void A_worker_takes_a_crepe_no_one_ordered_to_an_ordering_customer_for_5()
+	{
+		WorkerWithCrepes( 1 );
+		store.plates[ 1 ].cook_crepe.food_type = Data.eFoodType.GRAPE;
+		CarryingToCustomer( Open() );
+		int coin = data.coin;
+		Run( 2f );
+		Assert.Equal( coin + CustomerManager.DISLIKE_PRICE, data.coin );
+		Assert.DoesNotContain( 0, store.order_customer );
+	}
+
+	/// <summary>Back at plate 1 from serving, the worker finds its crepe burnt, trashes it and cooks again.</summary>
+	[Fact]
+	public void A_worker_that_trashed_a_burnt_crepe_cooks_again()
+	{
+		WorkerWithCrepes( 1 );
+		CarryingToCustomer( Open() );
+		Run( 2f );
+		store.plates[ 0 ].cook_crepe.state = Data.StoreData.Crepe.eState.BURNT;
+		Run( 5f );
+		Assert.Equal( ParttimeManager.eState.COOKING, data.worker[ 1 ].state );
+		Assert.Equal( Data.StoreData.Crepe.eState.BAKING, store.plates[ 0 ].cook_crepe.state );
 	}
 
 	/// <summary>

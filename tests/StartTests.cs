@@ -72,6 +72,19 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
+	public void Update_gives_the_dog_in_front_the_nearer_z()
+	{
+		StartWagon();
+		Hire( Data.Init(), Data.AreaData.eArea.HARVEST, 1 );
+		Manager m = StartWagon();
+		Character back = m.main_dog, front = m._getCharacter( Character.Type.Dog, 1 );
+		back.transform.localPosition = new Vector3( 0f, 0.3f );
+		front.transform.localPosition = new Vector3( 0f, -0.3f );
+		Host.Step( 0.05f );
+		Assert.True( front.transform.position.z < back.transform.position.z );
+	}
+
+	[Fact]
 	public void A_save_an_hour_old_runs_300_catch_up_ticks_on_start()
 	{
 		Manager m = StartWagon( 0f );
@@ -82,6 +95,22 @@ public class StartTests : GameTest
 		m = Restart();
 		Assert.Equal( 700, m.data.worker[ 1 ].turn_count );
 		Assert.False( Manager.IsRestart() );
+	}
+
+	/// <summary>The catch-up ticks run with no current area: a cook weighing a spare crepe asks its own store.</summary>
+	[Fact]
+	public void A_cook_with_a_spare_crepe_and_no_orders_gets_through_the_catch_up()
+	{
+		Manager m = StartWagon( 0f );
+		Hire( m.data, Data.AreaData.eArea.HARVEST, 1 ).state = ParttimeManager.eState.COOKING;
+		m.data.store_data[ 0 ].plates[ 0 ].cook_crepe.state = Data.StoreData.Crepe.eState.COMPLETE;
+		m.data.SetMissionAchievement( Data.MissionData.CategoryType.Lifework, 2 );
+		m.data.system_time -= 3600 * TimeSpan.TicksPerSecond;
+		m.data.Save();
+
+		m = Restart();
+		Assert.Equal( Data.AreaData.eArea.HARVEST, m.data.main_area );
+		Assert.True( Manager.IsRunning() );
 	}
 
 	[Theory]
