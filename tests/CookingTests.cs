@@ -116,7 +116,7 @@ public class CookingTests : GameTest
 	}
 
 	/// <summary>
-	/// The crepe-making tutorial of a new game: no food drags before the first bake by a tap (item 0);
+	/// The crepe-making tutorial of a new game, its items in order: no food drags before the first bake by a tap (item 0);
 	/// the crepe bakes while its banner is up (item 1); topped by a drag (item 2). Once a banner has
 	/// slid away the next pickup opens, after the last the tutorial-finished screen.
 	/// </summary>
@@ -124,6 +124,7 @@ public class CookingTests : GameTest
 	public void The_crepe_tutorial_is_learnt_by_baking_and_topping_by_hand()
 	{
 		Array.Clear( data.mission[ (int)Data.MissionData.CategoryType.MakeCrepe ].achievement );
+		Assert.False( Tutorial.SetMissionAchieved( Data.MissionData.CategoryType.MakeCrepe, 1 ) );
 		FieldCooking field = Open( true );
 		Crepe[] crepes = field.GetCrepes();
 		Data.StoreData.Crepe plate1 = store.plates[ 0 ].cook_crepe;
