@@ -116,9 +116,10 @@ public class CookingTests : GameTest
 	}
 
 	/// <summary>
-	/// The crepe-making tutorial of a new game, its items in order: no food drags before the first bake by a tap (item 0);
-	/// the crepe bakes while its banner is up (item 1); topped by a drag (item 2). Once a banner has
-	/// slid away the next pickup opens, after the last the tutorial-finished screen.
+	/// The crepe-making tutorial of a new game, its items in order: no food drags before the first
+	/// bake by a tap (item 0); the crepe bakes while its banner is up (item 1); topped by a drag
+	/// (item 2). Once a banner has slid away the next pickup opens, after the last the
+	/// tutorial-finished screen.
 	/// </summary>
 	[Fact]
 	public void The_crepe_tutorial_is_learnt_by_baking_and_topping_by_hand()
