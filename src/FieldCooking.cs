@@ -1378,6 +1378,7 @@ public class FieldCooking : Field
 		}
 		else
 		{
+			info.target_crepe = plate_id;
 			info.dog.SetPurpose( ParttimeManager.GetPurposeFromKitchenId( plate_id ) );
 			data.SetState( chara_id, ParttimeManager.eState.GO_COOKING );
 

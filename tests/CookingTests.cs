@@ -243,6 +243,18 @@ public class CookingTests : GameTest
 		Assert.Equal( Data.StoreData.Crepe.eState.BAKING, store.plates[ 0 ].cook_crepe.state );
 	}
 
+	/// <summary>A cooking worker walks to a burnt crepe on another plate, trashes it and cooks again.</summary>
+	[Fact]
+	public void A_worker_trashes_a_burnt_crepe_on_another_plate_and_cooks_again()
+	{
+		WorkerWithCrepes();
+		store.plates[ 0 ].cook_crepe.state = Data.StoreData.Crepe.eState.BURNT;
+		Open();
+		Run( 8f );
+		Assert.Equal( Data.StoreData.Crepe.eState.BAKING, store.plates[ 0 ].cook_crepe.state );
+		Assert.Equal( ParttimeManager.eState.COOKING, data.worker[ 1 ].state );
+	}
+
 	/// <summary>
 	/// While the worker walks a crepe to customer 0, the player serves that customer: on arrival
 	/// the worker finds no one waiting for its food and, with no customer left, eats it.
