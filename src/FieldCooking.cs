@@ -769,6 +769,7 @@ public class FieldCooking : Field
 			info.dog = null;
 
 			character_parttimer.ReleaseItem();
+			character_parttimer.SetEnabled( true );
 
 			// The hidden main character continues what the worker was doing: harvest workers get a
 			// basket and a new purpose, eating workers keep their crepe, and everyone else goes
@@ -1493,6 +1494,7 @@ public class FieldCooking : Field
 		WorkerInfo info = SearchWorker( character );
 
 		int kitchen_id = ParttimeManager.GetUseKitchenID( data.main_area, info.dog.id );
+		info.target_crepe = plate_id;
 		// When the worker already uses this plate it takes the crepe and eats it right away
 		// instead of walking there.
 		if ( kitchen_id == plate_id )
@@ -1503,8 +1505,6 @@ public class FieldCooking : Field
 		}
 		else
 		{
-			info.target_crepe = plate_id;
-
 			info.dog.SetPurpose( ParttimeManager.GetPurposeFromKitchenId( plate_id ) );
 		}
 	}
