@@ -212,6 +212,7 @@ public class AdManager : MonoBehaviour
 	  	field.main_dog.SetDesignedSpeech(Speech.TextPattern.SEE_YOU, 2.0f );
 		field.Close(false);
 		Manager.Resume();
+		UI.CloseField( immediate );
 		instance.m.tm.SetMode( TouchManager.MainMode );
 	}
 

@@ -87,7 +87,7 @@ public class AdTests : GameTest
 	}
 
 	[Fact]
-	public void An_interstitial_that_fails_to_show_says_goodbye_and_the_game_goes_on_with_the_field_open()
+	public void An_interstitial_that_fails_to_show_says_goodbye_closes_the_field_and_the_game_goes_on()
 	{
 		Manager m = StartWagon();
 		Field field = UI.OpenWorkField( UIBottomContents.WorkType.Cooking );
@@ -101,7 +101,8 @@ public class AdTests : GameTest
 		Assert.Equal( "SEE_YOU", Said( ads ) );
 		Run( 2f );
 		Assert.True( ads == null );
-		Assert.Same( field, UI.GetField() );
+		Assert.Null( UI.GetField() );
+		Assert.True( field == null );
 		Assert.True( Manager.IsRunning() );
 		Assert.Equal( coin, m.data.coin );
 	}
