@@ -1121,17 +1121,21 @@ public class ParttimeManager : MonoBehaviour
             }
         }
 
+        for (int fridge_id = 0; fridge_id < 5; fridge_id++)
+        {
+            fridge_count[fridge_id] = store.fridge.dishes[fridge_id].count;
+            if (Food.IsProtectDragFood(fridge_id))
+            {
+                //  掴んでいるものは省く
+                fridge_count[fridge_id]--;
+            }
+        }
+
         //  出来上がっているクレープ以外のオーダーが入ってきてしまったら
         for (int i = 0; i < order_list.Count; i++)
         {
             for (int fridge_id = 0; fridge_id < 5; fridge_id++)
             {
-                fridge_count[fridge_id] = store.fridge.dishes[fridge_id].count;
-                if (Food.IsProtectDragFood(fridge_id))
-                {
-                    //  掴んでいるものは省く
-                    fridge_count[fridge_id]--;
-                }
                 if (store.fridge.dishes[fridge_id].type == order_list[i] &&
                    fridge_count[fridge_id] > 0)
                 {

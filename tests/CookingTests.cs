@@ -230,6 +230,29 @@ public class CookingTests : GameTest
 		Assert.DoesNotContain( 0, store.order_customer );
 	}
 
+	/// <summary>
+	/// The only order is covered by the crepe worker 1 serves: worker 2 tops its baked crepe with
+	/// the food the fridge holds most of.
+	/// </summary>
+	[Fact]
+	public void A_cook_whose_orders_are_all_covered_tops_with_the_fridge_food_in_stock()
+	{
+		store.order_customer.Remove( 1 );
+		store.customers.RemoveAll( c => c.customer_id == 1 );
+		store.fridge.dishes[ 0 ].type = Data.eFoodType.NONE;
+		store.fridge.dishes[ 0 ].count = 0;
+		store.fridge.dishes[ 1 ].type = Data.eFoodType.GRAPE;
+		store.fridge.dishes[ 1 ].count = 2;
+		WorkerWithCrepes( 1 );
+		Hire( data, Data.AreaData.eArea.HARVEST, 2 ).state = ParttimeManager.eState.COOKING;
+		store.plates[ 0 ].use_chara = 2;
+		CrepeManager.Baking( store.plates[ 0 ].cook_crepe, 1 );
+		Open();
+		for( int i = 0; i < 100 && store.plates[ 0 ].cook_crepe.state != Data.StoreData.Crepe.eState.COMPLETE; ++i ) Host.Step( 0.05f );
+		Assert.Equal( Data.eFoodType.GRAPE, store.plates[ 0 ].cook_crepe.food_type );
+		Assert.Equal( 1, store.fridge.dishes[ 1 ].count );
+	}
+
 	/// <summary>Back at plate 1 from serving, the worker finds its crepe burnt, trashes it and cooks again.</summary>
 	[Fact]
 	public void A_worker_that_trashed_a_burnt_crepe_cooks_again()
