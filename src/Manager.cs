@@ -137,10 +137,9 @@ public class Manager : MonoBehaviour
 			RestoreDogs ();
 			if (Tutorial.IsAchieved(Data.MissionData.CategoryType.Lifework,2)) {
 				// Catch-up runs only once the Lifework mission 2 is achieved, and only on the
-				// first Init of the process or when a resume left diff_time above 60. A bucket of
-				// exactly 60 does not pass this test unless first_time is set. In that case the
-				// else branch only collects stock sales.
-				if (first_time || diff_time > 60) {
+				// first Init of the process or when a resume left diff_time at 60 or above.
+				// Otherwise the else branch only collects stock sales.
+				if (first_time || diff_time >= 60) {
 					// A non-zero diff_time was already measured in OnApplicationPause, and it is
 					// reused so the same absence is not counted again.
 					if (diff_time <= 0) {

@@ -114,7 +114,7 @@ public class StartTests : GameTest
 	}
 
 	[Theory]
-	[InlineData( 61, 0 )]
+	[InlineData( 61, 60 )]
 	[InlineData( 700, 180 )]
 	public void Pause_and_resume_after_a_minute_reloads_the_scene( int away, int ticks )
 	{
