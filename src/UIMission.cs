@@ -1040,9 +1040,9 @@ public class UIMission : MonoBehaviour
 
     public static bool IsCompleteRemove()
     {
-        // Pickup with a close button, or a Completed banner that is idle and waiting for a tap,
-        // gets closed. Any other open mission only reports that it is open.
-        if (IsOpen() && MissionType() == Type.Pickup && instance.close_button != null)
+        // Pickup with a close button and not already closing, or a Completed banner that is idle
+        // and waiting for a tap, gets closed. Any other open mission only reports that it is open.
+        if (IsOpen() && MissionType() == Type.Pickup && instance.close_button != null && instance.state != State.Close)
         {
             Close();
             return true;

@@ -171,4 +171,19 @@ public class StartTests : GameTest
 		PressBack();
 		Assert.False( Host.running );
 	}
+
+	/// <summary>A second press while the pickup slides away closes nothing more: one avatar icon flies back.</summary>
+	[Fact]
+	public void On_android_the_back_key_closes_a_pickup_once()
+	{
+		Application.platform = RuntimePlatform.Android;
+		StartWagon();
+		Tutorial.Pickup();
+		Run( 3f );
+
+		PressBack();
+		PressBack();
+		Assert.Single( Array.FindAll( UnityEngine.Object.FindObjectsOfType<Animation>(), a => a.name == "AvatarMissionIcon" ) );
+		Assert.True( Host.running );
+	}
 }
