@@ -66,7 +66,6 @@ public class Crepe : Food
     {
         this.m = m;
         this.id = id;
-        this.default_pos = this.transform.localPosition;
         this.sr = transform.Find("dough").GetComponent<SpriteRenderer>();
         this.sound = GetComponent<SoundUnit>();
         this.burnt = transform.Find("burnt").GetComponent<SpriteRenderer>();
@@ -96,6 +95,7 @@ public class Crepe : Food
             });
             Utils.SetPosition(this.transform, new Vector2(0f, -0.18f));
         }
+        this.default_pos = this.transform.localPosition;
 
         this.data = m.data.store_data[(int)m.data.main_area].plates[id].cook_crepe;
 
@@ -557,7 +557,10 @@ public class Crepe : Food
 	{
         // BackTo also calls this with a null touch, so touch must not be used here.
         dragging = false;
-        ClearProtectCrepeId();
+        if (IsProtectDragCrepe(this.id))
+        {
+            ClearProtectCrepeId();
+        }
 
         if (data.state == Data.StoreData.Crepe.eState.COMPLETE)
         {

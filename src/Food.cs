@@ -203,7 +203,10 @@ public class Food : MonoBehaviour
 
     public virtual void OnDragEnd(TouchEvent touch)
 	{
-        ClearProtectId();
+        if (IsProtectDragFood(id))
+        {
+            ClearProtectId();
+        }
         MaterialData.SetMaterial(MaterialData.Type.UI, this.sr);
 
         if (fridge_corner != null && IsOverlapPoint(fridge_corner))

@@ -266,7 +266,7 @@ public class ParttimeManager : MonoBehaviour
             // A worker saved while walking to the farm is restored as already on the farm.
             if((int)worker.state >= (int)eState.GO_FARM_STRAWBERRY && (int)worker.state <= (int)eState.GO_FARM_MUSHROOM)
             {
-                SetFarming(worker.state);
+                data.SetState(id, SetFarming(worker.state));
             }
             chara.SetPurposePos(changePurpose(area_id, worker.state, id));
             chara.AddItem(Item.Type.Basket);

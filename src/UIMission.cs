@@ -464,7 +464,7 @@ public class UIMission : MonoBehaviour
 
     public void SetEnabled(bool _enabled)
     {
-        enabled = _enabled;
+        base.enabled = _enabled;
     }
 
     public readonly static float[] CondControllerX =
