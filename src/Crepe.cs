@@ -334,9 +334,9 @@ public class Crepe : Food
     {
         if (this.steam == null)
         {
-            var glass = PrefabData.GetCrepeSteam(mode);
-            this.steam = Instantiate(glass, this.transform, false).GetComponent<Animation>();
-            this.steam.name = glass.name;
+            var prefab = PrefabData.GetCrepeSteam(mode);
+            this.steam = Instantiate(prefab, this.transform, false).GetComponent<Animation>();
+            this.steam.name = prefab.name;
             Utils.SetOrderInLayer(this.steam.gameObject, this.burnt.sortingOrder + 1);
         }
     }

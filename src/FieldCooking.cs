@@ -1182,7 +1182,7 @@ public class FieldCooking : Field
 	// -------------
 	//  予約状況チェック（ワーカー）
 	// -------------
-	private void ChecWorkerkNode( Character character, int plate_id )
+	private void CheckWorkerNode( Character character, int plate_id )
 	{
 		if ( character.node == null )
 		{

@@ -746,8 +746,8 @@ public class Manager : MonoBehaviour
 	{
 		TerritoryWagon wagon = GetWagon();
 		if (wagon != null) {
-			Character burner = GetCharacter (type, id);
-			wagon.crepes[plate_id].MoveToTrash(burner);
+			Character worker = GetCharacter (type, id);
+			wagon.crepes[plate_id].MoveToTrash(worker);
 		}
 	}
 	
@@ -756,8 +756,8 @@ public class Manager : MonoBehaviour
 		TerritoryWagon wagon = GetWagon();
 		if (wagon != null) {
 			Character customer = GetCharacter (customer_id);
-			Character burner = GetCharacter (type, id);
-			wagon.crepes[plate_id].MoveToCustomer (burner, customer);
+			Character worker = GetCharacter (type, id);
+			wagon.crepes[plate_id].MoveToCustomer (worker, customer);
 		}
 	}
 	

@@ -946,11 +946,11 @@ public class ParttimeManager : MonoBehaviour
         }
         var get_gold = 0;
 
-        int tmp_total_geh;
-        get_gold = instance.cm.FixCrepe(area_id, topping, out tmp_total_geh);
+        int customer_id;
+        get_gold = instance.cm.FixCrepe(area_id, topping, out customer_id);
         if (-1 != get_gold)
         {
-            SetCrepeSales(area_id, tmp_total_geh, get_gold);
+            SetCrepeSales(area_id, customer_id, get_gold);
             instance.data.SetCrepeState((int)area_id, plate_id, Data.StoreData.Crepe.eState.NONE);
             instance.data.SetCrepeTopping((int)area_id, plate_id, Data.eFoodType.NONE);
             instance.data.Save();
@@ -997,8 +997,8 @@ public class ParttimeManager : MonoBehaviour
         var topping = instance.data.store_data[(int)area_id].plates[plate_id].cook_crepe.food_type;
         var get_gold = 0;
 
-        int tmp_total_geh;
-        get_gold = instance.cm.FixCrepe(area_id, topping, out tmp_total_geh, customer_index);
+        int customer_id;
+        get_gold = instance.cm.FixCrepe(area_id, topping, out customer_id, customer_index);
 
         if (-1 != get_gold)
         {
@@ -1795,8 +1795,8 @@ public class ParttimeManager : MonoBehaviour
         instance.data.SetFarmingExp(chara_id, 1);
         instance.data.AddBasket(chara_id, harvest);
         instance.ChangeBasket(chara_id);
-        bool isEmpty = CheckHarvestList(chara_id);
-        if (isEmpty)
+        bool has_room = CheckHarvestList(chara_id);
+        if (has_room)
         {
             // パートタイマー　収穫　繰り返し
             instance.data.ResetCharacterActionCount(chara_id, ACTION_FARMING);
@@ -1813,12 +1813,12 @@ public class ParttimeManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns true while the basket is below its limit, so isEmpty means there is room left. The
-    /// limit comes from tHARVEST_MAX by role and harvest level.
+    /// Returns true while the basket is below its limit, which comes from tHARVEST_MAX by role and
+    /// harvest level.
     /// </summary>
     public static bool CheckHarvestList(int chara_id)
     {
-        var isEmpty = true;
+        var has_room = true;
         var count = 0;
         for (int i = 0; i < instance.worker[chara_id].harvest.Count; i++)
         {
@@ -1831,9 +1831,9 @@ public class ParttimeManager : MonoBehaviour
         var pos = (chara_id == instance.m.data.main_id) ? 0 : 1;
         if (count >= tHARVEST_MAX[pos, lev])
         {
-            isEmpty = false;
+            has_room = false;
         }
-        return isEmpty;
+        return has_room;
     }
 
     public static int GetMainHarvestMax()

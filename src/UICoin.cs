@@ -26,7 +26,7 @@ public class UICoin : MonoBehaviour
 		public Animation anim = null;
 		public SpriteRenderer area = null;
 		public CustomText text = null;
-		public float frameRate = 0.0f;
+		public float open_frame = 0.0f;
 
 		public float elapsed_time = 0.0f;
 		public const float Limit = 2.0f;
@@ -140,11 +140,11 @@ public class UICoin : MonoBehaviour
 
 		if( payment.state == Payment.State.Show )
 		{
-			// Plays until frame payment.frameRate, then freezes there and credits the head of the
+			// Plays until frame payment.open_frame, then freezes there and credits the head of the
 			// queue.
-			if( payment.anim[ payment.anim.clip.name ].normalizedTime * payment.anim.clip.frameRate >= payment.frameRate )
+			if( payment.anim[ payment.anim.clip.name ].normalizedTime * payment.anim.clip.frameRate >= payment.open_frame )
 			{
-				Utils.Play( payment.anim, payment.anim.clip.name, 0.0f, payment.frameRate / payment.anim.clip.frameRate );
+				Utils.Play( payment.anim, payment.anim.clip.name, 0.0f, payment.open_frame / payment.anim.clip.frameRate );
 				Utils.Pause( payment.anim );
 
 				payment.state = Payment.State.Hide;
@@ -245,8 +245,8 @@ public class UICoin : MonoBehaviour
 		int len = coin_str.Length;
 		// The popup opens to a frame of digit count + 10, e.g. "+250" → 13, capped at the clip's
 		// frame rate.
-		payment.frameRate = coin_str.Length + 10;
-		if( payment.anim.clip.frameRate < payment.frameRate ) payment.frameRate = payment.anim.clip.frameRate;
+		payment.open_frame = coin_str.Length + 10;
+		if( payment.anim.clip.frameRate < payment.open_frame ) payment.open_frame = payment.anim.clip.frameRate;
 
 		payment.elapsed_time = 0.0f;
 		payment.state = Payment.State.Show;
