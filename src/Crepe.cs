@@ -222,7 +222,7 @@ public class Crepe : Food
                     target = new Vector2(pos.x - 0.2f, pos.y);
                 }
                 // Steps at most 0.2 local units per frame toward the current leg's target.
-                var dest = (Vector2)Utils.Ceil3rd((Vector2)Vector2.MoveTowards(this.transform.localPosition, target, 0.2f));
+                var dest = Utils.Ceil3rd(Vector2.MoveTowards(this.transform.localPosition, target, 0.2f));
                 Utils.SetPosition(this.transform, dest);
 
                 // Snaps once within 0.01; reaching the worker starts the second leg, and reaching

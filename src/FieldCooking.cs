@@ -1101,7 +1101,7 @@ public class FieldCooking : Field
 
 
 				//クレーク面にしゃがみ
-				if ( (int)data.main_area == 0 || data.main_area == Data.AreaData.eArea.TOWN )
+				if ( data.main_area == Data.AreaData.eArea.HARVEST || data.main_area == Data.AreaData.eArea.TOWN )
 				{
 					//桟橋、ライスバーガー屋から
 					main.SetDir( Character.Dir.Left );
@@ -1150,7 +1150,7 @@ public class FieldCooking : Field
 					main.state = Character.State.CrepeBuy;
 
 					//クレープ面にいるのでしゃがみ
-					if ( (int)data.main_area == 0 || data.main_area == Data.AreaData.eArea.TOWN )
+					if ( data.main_area == Data.AreaData.eArea.HARVEST || data.main_area == Data.AreaData.eArea.TOWN )
 					{
 						main.SetDir( Character.Dir.Right );		//振り返り対策
 					}

@@ -860,7 +860,7 @@ public class Manager : MonoBehaviour
 		// In the villa a worker counts as current by saved place. In the main area a dog counts as
 		// current only when it exists in a state other than None. Elsewhere it counts only when an
 		// open harvest field matches the worker's state.
-		if ((instance.scene_type) == SceneType.Villa) {
+		if (instance.scene_type == SceneType.Villa) {
 			return instance.data.worker [worker_id].place == Data.ePlace.VILLA_AREA;
 		} else if (instance.data.main_area == area) {
 			Character chara = instance._getCharacter (Character.Type.Dog, worker_id);
@@ -1125,7 +1125,7 @@ public class Manager : MonoBehaviour
 		data.Save ();
 		// The coin effect starts at the main dog and flies to the coin UI. UICoin is updated when
 		// the effect finishes, while the saved coin count changed already.
-		Effect effect = Effect.Coin (PresentCoin, 10, (Vector2)main_dog.transform.localPosition, UI.GetUICoin (), Color.white);
+		Effect effect = Effect.Coin (PresentCoin, 10, main_dog.transform.localPosition, UI.GetUICoin (), Color.white);
 		effect.SetLayer (LayerMask.NameToLayer("Default"));
 		effect.SetOrderInLayer (last_order_in_layer);
 		effect.AddFinishCallback(()=>{

@@ -264,7 +264,7 @@ public class ParttimeManager : MonoBehaviour
         else if (Common.IsHarvest(worker.state))
         {
             // A worker saved while walking to the farm is restored as already on the farm.
-            if((int)worker.state >= (int)eState.GO_FARM_STRAWBERRY && (int)worker.state <= (int)eState.GO_FARM_MUSHROOM)
+            if(worker.state >= eState.GO_FARM_STRAWBERRY && worker.state <= eState.GO_FARM_MUSHROOM)
             {
                 data.SetState(id, SetFarming(worker.state));
             }

@@ -1030,7 +1030,7 @@ public class UIMission : MonoBehaviour
 
     public void SetCheckMark(int category_id, int item_id, int onoff)
     {
-        categories[(int)category_id].SetCheckMark(item_id, onoff);
+        categories[category_id].SetCheckMark(item_id, onoff);
     }
 
     public void SetCheckMarkSimple(int onoff)
