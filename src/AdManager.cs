@@ -108,8 +108,7 @@ public class AdManager : MonoBehaviour
 	}
  	private void SetAnnouncement()
  	{
-			var tmp = Utils.Load( "Prefab/Field/FieldAds", Camera.main.transform );
-			field = tmp.GetComponent<FieldAds>();
+			field = Utils.Load( "Prefab/Field/FieldAds", Camera.main.transform ).GetComponent<FieldAds>();
 			field.SetFrameSpeed( 0.6f );
 			field.Init( m );
 	}

@@ -174,7 +174,6 @@ public class Crepe : Food
     {
         for (int i = 0; i < this.customer_corners.Length; ++i)
         {
-            this.customer_corners[i] = new Utils.Corner();
             this.customer_corners[i] = GetCorner(customers[i]);
         }
     }

@@ -153,8 +153,6 @@ public class FieldCooking : Field
 		// 情報本体
 		Data.StoreData.Crepe data_crepe = data.store_data[(int)( area )].plates[ crepe.id ].cook_crepe;
 
-		int chara_id = data.store_data[(int)( area )].plates[ customer ].wait_chara;
-
 		if ( data_crepe.state == Data.StoreData.Crepe.eState.COMPLETE )
 		{
 		}
@@ -649,7 +647,6 @@ public class FieldCooking : Field
 			if ( Common.IsCooking( data_worker.state ) && SearchWorker( chara_id ) == null )
 			{
 				int plate_id = ParttimeManager.GetUseKitchenID( data.main_area, chara_id );
-				Character worker = m._getCharacter( Character.Type.Dog, chara_id );
 
 				if ( data_worker.state == ParttimeManager.eState.COOKING )
 				{
@@ -802,22 +799,18 @@ public class FieldCooking : Field
 			int chara_id = data.store_data[(int)( area )].order_customer[ i ];
 
 			Data.StoreData.Customer info_customer = CustomerManager.GetCustomer( data.main_area, chara_id );
-			int customer_plate = -1;
 
 			// 注文はそれぞれ1,2,3で分かれてる
 			if ( Common.IsOrder1( info_customer.state ) && SearchCustomer( chara_id ) == null )
 			{
-				customer_plate = 0;
 				AddCustomer( chara_id, Target.Purpose.CrepeBuy_1 );
 			}
 			else if ( Common.IsOrder2( info_customer.state ) && SearchCustomer( chara_id ) == null )
 			{
-				customer_plate = 1;
 				AddCustomer( chara_id, Target.Purpose.CrepeBuy_2 );
 			}
 			else if ( Common.IsOrder3( info_customer.state ) && SearchCustomer( chara_id ) == null )
 			{
-				customer_plate = 2;
 				AddCustomer( chara_id, Target.Purpose.CrepeBuy_3 );
 			}
 		}

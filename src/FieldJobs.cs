@@ -530,8 +530,6 @@ public class FieldJobs : Field {
 
 
     public void SetChangeEnabled(bool enabled) {
-        SpriteRenderer sr = main_changer_button.transform.Find("contents/bg").GetComponent<SpriteRenderer>();
-        
         if (enabled == true) {
             ButtonEnabled(main_changer_button);
         }

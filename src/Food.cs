@@ -122,7 +122,7 @@ public class Food : MonoBehaviour
         {
             // Slides up to 0.5 local units per frame back home.
             Vector2 pos = Vector2.MoveTowards(this.transform.localPosition, default_pos, 0.5f);
-            Utils.SetPosition(this.transform.transform, pos);
+            Utils.SetPosition(this.transform, pos);
 
             if (Vector2.Distance(pos, default_pos) < 0.01f)
             {

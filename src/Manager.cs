@@ -636,14 +636,12 @@ public class Manager : MonoBehaviour
 	public Character _getCharacter (Character.Type type, int id)
 	{
 		// Only dogs are searched here, and main_dog is not in this list.
-		Character c = dogs.Find (a => a.type == type && a.id == id);
-		return c;
+		return dogs.Find (a => a.type == type && a.id == id);
 	}
 
 	public Character _getCharacter (int customer_id)
 	{
-		Character c = customers.Find (a => a.customer_id == customer_id);
-		return c;
+		return customers.Find (a => a.customer_id == customer_id);
 	}
 
 	/// <summary>

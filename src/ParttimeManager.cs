@@ -644,7 +644,6 @@ public class ParttimeManager : MonoBehaviour
     {
         var plate_id = -1;
         var order = instance.data.store_data[(int)area_id].order_customer.Count;
-        var worker = instance.data.store_data[(int)area_id].visit_parttimer.Count;
         UpdataParameterWork(area_id, chara_id, instance.data.worker[chara_id].state);
 
         var field = UI.GetField() as FieldCooking;
@@ -1083,7 +1082,6 @@ public class ParttimeManager : MonoBehaviour
         var topping = PickTopping(area_id, chara_id);
         instance.data.SetCrepeTopping((int)area_id, plate_id, topping);
         instance.data.SetCrepeState((int)area_id, plate_id, Data.StoreData.Crepe.eState.COMPLETE);
-        var field = UI.GetField() as FieldCooking;
     }
 
     /// <summary>

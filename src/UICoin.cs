@@ -242,7 +242,6 @@ public class UICoin : MonoBehaviour
 
 		Utils.Play( payment.anim, payment.anim.clip.name, 1.0f, 0.0f );
 
-		int len = coin_str.Length;
 		// The popup opens to a frame of digit count + 10, e.g. "+250" → 13, capped at the clip's
 		// frame rate.
 		payment.open_frame = coin_str.Length + 10;
