@@ -896,10 +896,9 @@ public class Manager : MonoBehaviour
 	{
 		if(instance!=null){
 			long now_time = DateTime.Now.Ticks;
-			// DateTime ticks are 100 ns, so 10000 * 1000 = 10,000,000 ticks make one second. A 90
-			// second pause passes diff = 90 to every resume callback. The cast to int drops any
+			// A 90 second pause passes diff = 90 to every resume callback. The cast to int drops any
 			// fraction.
-			int diff = (int)((now_time - instance.pause_time) / (10000 * 1000));
+			int diff = (int)((now_time - instance.pause_time) / TimeSpan.TicksPerSecond);
 			foreach (UnityEngine.Events.UnityAction<int> callback in instance.resume_callback) {
 				callback (diff);
 			}
