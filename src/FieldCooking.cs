@@ -978,7 +978,7 @@ public class FieldCooking : Field
 		else
 		{
 			MakeFeel( Feels.Type.BitterSmile, customer.guest );
-			bonus_coin = 5;
+			bonus_coin = CustomerManager.DISLIKE_PRICE;
 			bonus_experience = 2;
 		}
 
@@ -1450,7 +1450,7 @@ public class FieldCooking : Field
 	{
 		// Returns the lowest burnt plate out of 0 to 2 that is not being dragged and not in use,
 		// or -1 when there is none.
-		for ( int i = 0; i < 3; i++ )
+		for ( int i = 0; i < Data.PlateMax; i++ )
 		{
 			// 焼きすぎて、誰も使っていない割当を優先
 			if ( data.store_data[ (int)( data.main_area ) ].plates[ i ].cook_crepe.state == Data.StoreData.Crepe.eState.BURNT && ( ! Crepe.IsProtectDragCrepe( i ) ) && ( ! ParttimeManager.IsUsedKitchen( data.main_area, i ) ) )
@@ -1467,7 +1467,7 @@ public class FieldCooking : Field
 	// ---------------------
 	private int CheckCompletePlate()
 	{
-		for ( int i = 0; i < 3; i++ )
+		for ( int i = 0; i < Data.PlateMax; i++ )
 		{
 			// 焼けたて、誰も使っていない割当を優先
 			if ( data.store_data[ (int)( data.main_area ) ].plates[ i ].cook_crepe.state == Data.StoreData.Crepe.eState.COMPLETE && ( ! Crepe.IsProtectDragCrepe( i ) ) && ( ! ParttimeManager.IsUsedKitchen( data.main_area, i ) ) )
@@ -1633,7 +1633,7 @@ public class FieldCooking : Field
 	{
 		// Any burnt plate starts the trash-can jump; trash_jump then stops this check until
 		// _endTrashAnim clears it.
-		for ( int i = 0; i < 3; i++ )
+		for ( int i = 0; i < Data.PlateMax; i++ )
 		{
 			if ( data.store_data[ (int)( data.main_area ) ].plates[ i ].cook_crepe.state == Data.StoreData.Crepe.eState.BURNT )
 			{

@@ -34,7 +34,7 @@ public class FieldJobs : Field {
     /// <summary>
     /// Indexed by area number 0..4, the same index as territory_units and data.store_data.
     /// </summary>
-    private Original[]          originals       = new Original[5];
+    private Original[]          originals       = new Original[Data.AreaMax];
 
     private ButtonObject  fix_button;
     private ButtonObject  plus_button;
@@ -51,7 +51,7 @@ public class FieldJobs : Field {
     /// Working copy of each area's roster, kept sorted after every change so it lines up with
     /// originals.
     /// </summary>
-    private List<int>[] save_parttimers = new List<int>[5];
+    private List<int>[] save_parttimers = new List<int>[Data.AreaMax];
 
     private List<CharacterJobs> add_parttimers = new List<CharacterJobs>();
     private List<Character>     newcomers      = new List<Character>();
@@ -89,7 +89,7 @@ public class FieldJobs : Field {
             d.FieldCookingMask();
         }
         
-        for (int i=0; i<5; i++) {
+        for (int i=0; i<Data.AreaMax; i++) {
             Territory territory = transform.Find("Area_"+i).GetComponent<Territory>();
             var bg = territory.transform.Find("Bg");
             TerritoryUnit unit = new TerritoryUnit();
@@ -716,7 +716,7 @@ public class FieldJobs : Field {
         Data.AreaData.eArea target_area = Data.AreaData.eArea.NONE;
         // If no area has room, target_area stays NONE; this relies on the plus button being
         // disabled while every area is full.
-        for(int i=0; i<5 && target_area==Data.AreaData.eArea.NONE; i++) {
+        for(int i=0; i<Data.AreaMax && target_area==Data.AreaData.eArea.NONE; i++) {
             if(data.store_data[i].reg == 1 && data.store_data[i].visit_parttimer.Count < 3) {
                 target_area = (Data.AreaData.eArea)i;
             }
@@ -779,7 +779,7 @@ public class FieldJobs : Field {
         // Counts rostered workers across registered areas; six or more also completes the harder
         // mission.
         int total = 0;
-        for (int i=0; i<5; i++) {
+        for (int i=0; i<Data.AreaMax; i++) {
             total += (data.store_data[i].reg == 1) ? data.store_data[i].visit_parttimer.Count : 0;
         }
         if (total >= 6) {
@@ -823,7 +823,7 @@ public class FieldJobs : Field {
     /// list sorted, then saved.
     /// </summary>
     public void SetNewMainDog(Data.AreaData.eArea prev_area, int prev_main, int prev_worker) {
-        for(int i=0; i<5; i++) {
+        for(int i=0; i<Data.AreaMax; i++) {
             if(save_parttimers[i].Contains(prev_worker)) {
                 save_parttimers[i].Remove(prev_worker);
                 save_parttimers[i].Add(prev_main);

@@ -11,7 +11,7 @@ public class Food : MonoBehaviour
     /// <summary>
     /// Indexed by plate id, so SetPlate ids must be 0 to 2.
     /// </summary>
-    private Crepe[] crepes = new Crepe[3];
+    private Crepe[] crepes = new Crepe[Data.PlateMax];
     private Utils.Corner fridge_corner = null;
     private Utils.Corner status_corner = null;
     protected Utils.Corner trash_corner = null;

@@ -152,7 +152,7 @@ public class Manager : MonoBehaviour
 					parttime_mg.SetAllWorkerStateNone (data.main_area);
 					parttime_mg.RemoveKitchenAllWorker (data.main_area);
 				} else {
-					for(int i = 0; i < 5; ++i) {
+					for(int i = 0; i < Data.AreaMax; ++i) {
 						if (data.store_data[i].reg == 1) {
 							ParttimeManager.GetStockSales((Data.AreaData.eArea)i);
 						}
@@ -269,7 +269,7 @@ public class Manager : MonoBehaviour
 	void RestoreLayout ()
 	{
 		// Layouts have 50 slots per area or villa, and empty slots return null.
-		for (int i = 0; i < 50; ++i) {
+		for (int i = 0; i < Data.LayoutAreaInfo.SlotMax; ++i) {
 			Data.LayoutInfo layout = null;
 			if (data.main_place == Data.ePlace.WORK_AREA) {
 				layout = data.GetFurnitureLayoutData (area, i);
@@ -304,9 +304,9 @@ public class Manager : MonoBehaviour
 	{
 		data.layout_furniture_data = new Data.LayoutFurnitureData ();
 		if (data.main_place == Data.ePlace.WORK_AREA) {
-			for (int i = 0; i < 5; ++i) {
+			for (int i = 0; i < Data.AreaMax; ++i) {
 				data.layout_furniture_data.areas [i] = new Data.LayoutAreaInfo ();
-				for (int k = 0; k < 50; ++k) {
+				for (int k = 0; k < Data.LayoutAreaInfo.SlotMax; ++k) {
 					data.layout_furniture_data.areas [i].info [k] = new Data.LayoutInfo ();
 					data.layout_furniture_data.areas [i].unreg_unique_id.Add (k);
 				}
@@ -342,7 +342,7 @@ public class Manager : MonoBehaviour
 		} else {
 			for (int i = 0; i < 1; ++i) {
 				data.layout_furniture_data.villas [i] = new Data.LayoutAreaInfo ();
-				for (int k = 0; k < 50; ++k) {
+				for (int k = 0; k < Data.LayoutAreaInfo.SlotMax; ++k) {
 					data.layout_furniture_data.villas [i].info [k] = new Data.LayoutInfo ();
 					data.layout_furniture_data.villas [i].unreg_unique_id.Add (k);
 				}
@@ -975,7 +975,7 @@ public class Manager : MonoBehaviour
 			customer_mg.CheckCusotmerReg ();
 			parttime_mg.CheckParttimerReg ();
 		}
-		for(int k = 0; k < 5; ++k) {
+		for(int k = 0; k < Data.AreaMax; ++k) {
 			if (data.store_data[k].reg == 1) {
 				ParttimeManager.GetStockSales((Data.AreaData.eArea)k);
 			}

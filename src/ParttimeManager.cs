@@ -213,7 +213,7 @@ public class ParttimeManager : MonoBehaviour
     /// </summary>
     public void RemoveKitchenAllWorker(Data.AreaData.eArea area_id)
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < Data.PlateMax; i++)
         {
             data.SetUseKitchen((int)area_id, i, -1);
         }
@@ -317,7 +317,7 @@ public class ParttimeManager : MonoBehaviour
     //-------------------------------------
     public void CheckParttimerReg()
     {
-        for (int i = 0;i < 5;i++)
+        for (int i = 0;i < Data.AreaMax;i++)
         {
             //  雇用されていなかったら無視
             if (data.store_data[i].reg != 1)
@@ -754,7 +754,7 @@ public class ParttimeManager : MonoBehaviour
     /// </summary>
     public static bool CheckCrepeState(Data.StoreData.Crepe.eState crepe_state,Data.AreaData.eArea area_id,int worker_id,out int plate_id)
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < Data.PlateMax; i++)
         {
             if (instance.data.store_data[(int)area_id].plates[i].cook_crepe.state == crepe_state
                 && false == Crepe.IsProtectDragCrepe(i)
@@ -786,7 +786,7 @@ public class ParttimeManager : MonoBehaviour
     /// </summary>
     public static int GetPlateId(Data.StoreData.Crepe.eState crepe_state, Data.AreaData.eArea area_id)
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < Data.PlateMax; i++)
         {
             if (instance.data.store_data[(int)area_id].plates[i].cook_crepe.state == crepe_state
                 && false == Crepe.IsProtectDragCrepe(i)
@@ -800,7 +800,7 @@ public class ParttimeManager : MonoBehaviour
 
     private static bool IsBakingCrepe(Data.AreaData.eArea area_id)
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < Data.PlateMax; i++)
         {
             var plate = instance.data.store_data[(int)area_id].plates[i];
             if ((
@@ -822,7 +822,7 @@ public class ParttimeManager : MonoBehaviour
     private static int CountKitchenParttimer(Data.AreaData.eArea area_id)
     {
         var count = 0;
-        for(int i = 0;i < 3;i++)
+        for(int i = 0;i < Data.PlateMax;i++)
         {
             if(instance.data.store_data[(int)area_id].plates[i].use_chara != -1)
             {
@@ -852,7 +852,7 @@ public class ParttimeManager : MonoBehaviour
         var store = instance.data.store_data[(int)area_id];
         var order_customer = store.order_customer.Count;
         var count = 0;
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < Data.PlateMax; i++)
         {
             if (store.plates[i].cook_crepe.state == Data.StoreData.Crepe.eState.COMPLETE ||
                 store.plates[i].cook_crepe.state == Data.StoreData.Crepe.eState.BAKED ||
@@ -1065,7 +1065,7 @@ public class ParttimeManager : MonoBehaviour
     /// </summary>
     private void CheckStockSales()
     {
-        for (int i = 0;i < 5;i++)
+        for (int i = 0;i < Data.AreaMax;i++)
         {
             if ((int)data.main_area != i)
             {
@@ -1094,7 +1094,7 @@ public class ParttimeManager : MonoBehaviour
         var pick_food = Data.eFoodType.NONE;
         var store = instance.data.store_data[(int)area_id];
 
-        var fridge_count = new int[5];
+        var fridge_count = new int[Data.DishMax];
         var order_crepe_list = new List<Data.eFoodType>();
 
         for (int i = 0; i < store.order_customer.Count; i++)
@@ -1119,7 +1119,7 @@ public class ParttimeManager : MonoBehaviour
             }
         }
 
-        for (int fridge_id = 0; fridge_id < 5; fridge_id++)
+        for (int fridge_id = 0; fridge_id < Data.DishMax; fridge_id++)
         {
             fridge_count[fridge_id] = store.fridge.dishes[fridge_id].count;
             if (Food.IsProtectDragFood(fridge_id))
@@ -1132,7 +1132,7 @@ public class ParttimeManager : MonoBehaviour
         //  出来上がっているクレープ以外のオーダーが入ってきてしまったら
         for (int i = 0; i < order_list.Count; i++)
         {
-            for (int fridge_id = 0; fridge_id < 5; fridge_id++)
+            for (int fridge_id = 0; fridge_id < Data.DishMax; fridge_id++)
             {
                 if (store.fridge.dishes[fridge_id].type == order_list[i] &&
                    fridge_count[fridge_id] > 0)
@@ -1153,7 +1153,7 @@ public class ParttimeManager : MonoBehaviour
 
         // その他の料理
         var max = Mathf.Max(fridge_count);
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < Data.DishMax; i++)
         {
             if (max == fridge_count[i])
             {
@@ -1178,7 +1178,7 @@ public class ParttimeManager : MonoBehaviour
     {
         var store = instance.data.store_data[(int)area_id];
         var complete = new List<Data.eFoodType>();
-        for (int j = 0; j < 3; j++)
+        for (int j = 0; j < Data.PlateMax; j++)
         {
             if (store.plates[j].cook_crepe.state == Data.StoreData.Crepe.eState.COMPLETE)
             {
@@ -1203,7 +1203,7 @@ public class ParttimeManager : MonoBehaviour
 
     private static bool IsUnOrderTopping(Data.AreaData.eArea area_id, Data.eFoodType food)
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < Data.PlateMax; i++)
         {
             Data.StoreData store = instance.data.store_data[(int)area_id];
             if (store.plates[i].cook_crepe.food_type == food)
@@ -1241,7 +1241,7 @@ public class ParttimeManager : MonoBehaviour
 
     private static int GetEmptyPlate(Data.AreaData.eArea area_id)
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < Data.PlateMax; i++)
         {
             Data.StoreData store = instance.data.store_data[(int)area_id];
             if (store.plates[i].cook_crepe.state == Data.StoreData.Crepe.eState.NONE)
@@ -1478,7 +1478,7 @@ public class ParttimeManager : MonoBehaviour
         if (Manager.IsCurrent(area_id, chara_id))
         {
 
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < Data.PlateMax; i++)
             {
                 if (instance.data.store_data[(int)area_id].plates[i].use_chara == chara_id)
                 {
@@ -1493,7 +1493,7 @@ public class ParttimeManager : MonoBehaviour
         }
         else if (null == field)
         {
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < Data.PlateMax; i++)
             {
                 if (instance.data.store_data[(int)area_id].plates[i].use_chara == chara_id)
                 {
@@ -1515,9 +1515,9 @@ public class ParttimeManager : MonoBehaviour
     private static void CharaStateSleeping(int chara_id)
     {
         instance.data.AddCharacterSleepiness(chara_id, 20);
-        if (100 <= instance.worker[chara_id].status[1])
+        if (Data.StatusMax <= instance.worker[chara_id].status[1])
         {
-            instance.worker[chara_id].status[1] = 100;
+            instance.worker[chara_id].status[1] = Data.StatusMax;
             instance.data.AddCharacterSleepiness(chara_id, instance.worker[chara_id].status[1]);
             SetState(chara_id, ParttimeManager.eState.NONE);
         }
@@ -1526,9 +1526,9 @@ public class ParttimeManager : MonoBehaviour
     private static void CharaStateEating(int chara_id)
     {
         instance.data.AddCharacterHunger(chara_id, 20);
-        if (100 <= instance.worker[chara_id].status[0])
+        if (Data.StatusMax <= instance.worker[chara_id].status[0])
         {
-            instance.worker[chara_id].status[0] = 100;
+            instance.worker[chara_id].status[0] = Data.StatusMax;
             instance.data.AddCharacterHunger(chara_id, instance.worker[chara_id].status[0]);
             SetState(chara_id, ParttimeManager.eState.NONE);
         }
@@ -1537,9 +1537,9 @@ public class ParttimeManager : MonoBehaviour
     private static void CharaStateShower(int chara_id)
     {
         instance.data.AddCharacterCleanliness(chara_id, 20);
-        if (100 <= instance.worker[chara_id].status[2])
+        if (Data.StatusMax <= instance.worker[chara_id].status[2])
         {
-            instance.worker[chara_id].status[2] = 100;
+            instance.worker[chara_id].status[2] = Data.StatusMax;
             instance.data.AddCharacterCleanliness(chara_id, instance.worker[chara_id].status[2]);
             SetState(chara_id, ParttimeManager.eState.NONE);
         }
@@ -1600,7 +1600,7 @@ public class ParttimeManager : MonoBehaviour
     public static int GetUseKitchenID(Data.AreaData.eArea area_id, int chara_id)
     {
         Data.StoreData store = instance.data.store_data[(int)area_id];
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < Data.PlateMax; i++)
         {
             if (store.plates[i].use_chara == chara_id)
             {
@@ -1686,7 +1686,7 @@ public class ParttimeManager : MonoBehaviour
     public static int GetFreeKitchenID(Data.AreaData.eArea area_id)
     {
         var ret = -1;
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < Data.PlateMax; i++)
         {
             if (instance.data.store_data[(int)area_id].plates[i].use_chara == -1)
             {
@@ -1967,7 +1967,7 @@ public class ParttimeManager : MonoBehaviour
             var lev = instance.worker[chara_id].skill[1].level;
             for (int i = 0; i < ParttimeManager.tFLYER_GET_CUSTOMER[lev]; i++)
             {
-                if (CustomerManager.CountWaitCustomer(area_id) < 20)
+                if (CustomerManager.CountWaitCustomer(area_id) < CustomerManager.WAIT_CUSTOMER_MAX)
                 {
                     var customer_id = CustomerManager.CreateCustomerId(area_id);
                     CustomerManager.CreateCustomer(area_id, customer_id);
@@ -2046,9 +2046,9 @@ public class ParttimeManager : MonoBehaviour
     public static void UpdataParameterVilla(int chara_id)
     {
         instance.data.AddCharacterMotivation(chara_id, 20);
-        if (instance.worker[chara_id].motivation >= 100)
+        if (instance.worker[chara_id].motivation >= Data.MotivationMax)
         {
-            instance.worker[chara_id].motivation = 100;
+            instance.worker[chara_id].motivation = Data.MotivationMax;
             instance.data.AddCharacterMotivation(chara_id, instance.worker[chara_id].motivation);
         }
     }
@@ -2156,7 +2156,7 @@ public class ParttimeManager : MonoBehaviour
     //----------------------
     public static Data.AreaData.eArea GetWorkerArea(int chara_id)
     {
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < Data.AreaMax; i++)
         {
             for (int j = 0; j < instance.data.store_data[i].visit_parttimer.Count; j++)
             {
@@ -2183,7 +2183,7 @@ public class ParttimeManager : MonoBehaviour
 
     public static int ReservedCustomer(Data.AreaData.eArea area_id, int worker_id)
     {
-        if (CustomerManager.CountWaitCustomer(area_id) < 20)
+        if (CustomerManager.CountWaitCustomer(area_id) < CustomerManager.WAIT_CUSTOMER_MAX)
         {
             var customer_id = CustomerManager.CreateCustomerId(area_id);
             instance.cm.ReservedCustomer(area_id, customer_id);
@@ -2198,7 +2198,7 @@ public class ParttimeManager : MonoBehaviour
     /// </summary>
     public static bool IsContinuedFlyers(Data.AreaData.eArea area_id)
     {
-        if (CustomerManager.CountWaitCustomer(area_id) >= 20)
+        if (CustomerManager.CountWaitCustomer(area_id) >= CustomerManager.WAIT_CUSTOMER_MAX)
         {
             return false;
         }
@@ -2272,9 +2272,9 @@ public class ParttimeManager : MonoBehaviour
     //---------------------------------------
     public static void ComparisonVisitAndKitchen()
     {
-        for (int area = 0; area < 5; area++)
+        for (int area = 0; area < Data.AreaMax; area++)
         {
-            for (int kitchen_id = 0; kitchen_id < 3; kitchen_id++)
+            for (int kitchen_id = 0; kitchen_id < Data.PlateMax; kitchen_id++)
             {
                 if (instance.data.store_data[area].plates[kitchen_id].use_chara != -1)
                 {
@@ -2291,7 +2291,7 @@ public class ParttimeManager : MonoBehaviour
     public static int GetWorkerCount()
     {
         int count = 0;
-        for (int area = 0; area < 5; area++)
+        for (int area = 0; area < Data.AreaMax; area++)
         {
             count += instance.data.store_data[area].visit_parttimer.Count;
         }
