@@ -448,8 +448,8 @@ public class Crepe : Food
             this.moved.state = Moved.State.Worker;
             // The trash path starts at the worker's head; the cook path starts at the body.
             this.moved.worker = worker.GetParts(CharacterParts.Parts.Head).transform;
-            var val = this.transform.parent.InverseTransformPoint(field.GetTrash().transform.position);
-            this.moved.target = new Vector2(val.x + 0.4f, val.y + 0.1f);
+            var pos = this.transform.parent.InverseTransformPoint(field.GetTrash().transform.position);
+            this.moved.target = new Vector2(pos.x + 0.4f, pos.y + 0.1f);
         }
         else if(this.mode == Mode.Store)
         {
@@ -464,8 +464,8 @@ public class Crepe : Food
         {
             this.moved.state = Moved.State.Worker;
             this.moved.worker = worker.GetParts(CharacterParts.Parts.Body).transform;
-            var val = this.transform.parent.InverseTransformPoint(customer.transform.position);
-            this.moved.target = new Vector2(val.x - 0.1f, val.y + 0.1f);
+            var pos = this.transform.parent.InverseTransformPoint(customer.transform.position);
+            this.moved.target = new Vector2(pos.x - 0.1f, pos.y + 0.1f);
         }
         else if (this.mode == Mode.Store)
         {

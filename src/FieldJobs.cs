@@ -85,8 +85,8 @@ public class FieldJobs : Field {
         Utils.SetPosition(main_dog.transform, main_dog.GetTerritory().transform.localPosition);
         
         if (m.scene_type == Manager.SceneType.Villa) {
-            Item d = main_dog.AddItem(Item.Type.Wine);
-            d.FieldCookingMask();
+            Item item = main_dog.AddItem(Item.Type.Wine);
+            item.FieldCookingMask();
         }
         
         for (int i=0; i<Data.AreaMax; i++) {
@@ -341,8 +341,8 @@ public class FieldJobs : Field {
         if (data.worker[id].state == ParttimeManager.eState.GO_VILLA ||
             data.worker[id].state == ParttimeManager.eState.VILLA  ||
             data.villa_data.visit_list.FindIndex(a => a == id) != -1) {
-            Item d = c.AddItem(Item.Type.Wine);
-            d.FieldCookingMask();
+            Item item = c.AddItem(Item.Type.Wine);
+            item.FieldCookingMask();
         }
 
         c.SetGraphics();
@@ -802,8 +802,8 @@ public class FieldJobs : Field {
     public void NotifyStartHoliday(int dog_id) {
         Character character = dogs.Find(a => a.id == dog_id);
         if(character != null) {
-            Item d = character.AddItem(Item.Type.Wine);
-            d.FieldCookingMask();
+            Item item = character.AddItem(Item.Type.Wine);
+            item.FieldCookingMask();
             character.SetGraphics();
         }
     }
